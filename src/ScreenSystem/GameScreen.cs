@@ -48,7 +48,7 @@ namespace Restibo.ScreenSystem
         int slot;
         public static bool victory = false;
         public Player Player;
-        DemoKey Key;
+        Key Key;
 
         Texture2D background, restiboTex, circleTex;
         Texture2D[] transitions = new Texture2D[6];
