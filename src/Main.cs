@@ -41,14 +41,14 @@ namespace Restibo
             get { return 768; }
         }
 
-        public ScreenManager ScreenManager
-        {
-            get { return screenManager; }
-        }
-
         protected override void Initialize()
         {
             base.Initialize();
+            ShowTitle();
+        }
+
+        public void ShowTitle()
+        {
             screenManager.AddScreen(new MainMenu());
             audio.SwapSong("Title");
         }

@@ -20,12 +20,11 @@ namespace Box2DX.Collision
                 && LowerBound.Y <= other.UpperBound.Y && other.LowerBound.Y <= UpperBound.Y;
         }
 
-        internal void Include(AABB other)
+        // Grows this box to cover a point, padded by margin.
+        internal void Include(Vec2 p, float margin)
         {
-            LowerBound.X = Math.Min(LowerBound.X, other.LowerBound.X);
-            LowerBound.Y = Math.Min(LowerBound.Y, other.LowerBound.Y);
-            UpperBound.X = Math.Max(UpperBound.X, other.UpperBound.X);
-            UpperBound.Y = Math.Max(UpperBound.Y, other.UpperBound.Y);
+            LowerBound = new Vec2(Math.Min(LowerBound.X, p.X - margin), Math.Min(LowerBound.Y, p.Y - margin));
+            UpperBound = new Vec2(Math.Max(UpperBound.X, p.X + margin), Math.Max(UpperBound.Y, p.Y + margin));
         }
     }
 
@@ -79,7 +78,6 @@ namespace Box2DX.Collision
         internal float density;
         internal float friction;
         internal float restitution;
-        private bool isSensor;
 
         public object UserData;
 
@@ -89,17 +87,13 @@ namespace Box2DX.Collision
             density = def.Density;
             friction = def.Friction;
             restitution = def.Restitution;
-            isSensor = def.IsSensor;
+            IsSensor = def.IsSensor;
         }
 
         /// <summary>
         /// A sensor reports contacts but never pushes. May be changed while the world runs.
         /// </summary>
-        public bool IsSensor
-        {
-            get { return isSensor; }
-            set { isSensor = value; }
-        }
+        public bool IsSensor { get; set; }
 
         public Shape GetNext()
         {
@@ -111,11 +105,10 @@ namespace Box2DX.Collision
             return body;
         }
 
-        internal abstract AABB ComputeAabb(XForm xf);
+        // Adds this shape's world bounds, padded by margin, to box.
+        internal abstract void AddToAabb(XForm xf, float margin, ref AABB box);
 
-        /// <summary>
-        /// Mass, centre of mass (local) and rotational inertia about the body origin.
-        /// </summary>
+        // Mass, local centre of mass and rotational inertia about the body origin.
         internal abstract void ComputeMass(out float mass, out Vec2 center, out float inertia);
     }
 
@@ -130,13 +123,9 @@ namespace Box2DX.Collision
             localPosition = def.LocalPosition;
         }
 
-        internal override AABB ComputeAabb(XForm xf)
+        internal override void AddToAabb(XForm xf, float margin, ref AABB box)
         {
-            Vec2 c = xf.Apply(localPosition);
-            AABB box;
-            box.LowerBound = new Vec2(c.X - radius, c.Y - radius);
-            box.UpperBound = new Vec2(c.X + radius, c.Y + radius);
-            return box;
+            box.Include(xf.Apply(localPosition), radius + margin);
         }
 
         internal override void ComputeMass(out float mass, out Vec2 center, out float inertia)
@@ -161,43 +150,30 @@ namespace Box2DX.Collision
             Vec2[] v = new Vec2[def.VertexCount];
             int n = 0;
             for (int i = 0; i < def.VertexCount; i++)
-            {
                 if (n == 0 || (def.Vertices[i] - v[n - 1]).LengthSquared() > 1e-10f)
-                {
                     v[n++] = def.Vertices[i];
-                }
-            }
             if (n > 1 && (v[0] - v[n - 1]).LengthSquared() <= 1e-10f)
-            {
                 n--;
-            }
 
             float area = 0f;
             for (int i = 0; i < n; i++)
-            {
                 area += MathUtil.Cross(v[i], v[(i + 1) % n]);
-            }
             if (n < 3 || Math.Abs(area) < 1e-9f)
-            {
                 throw new ArgumentException("A polygon needs at least three vertices enclosing an area.");
-            }
 
             count = n;
             vertices = new Vec2[n];
             normals = new Vec2[n];
             worldVertices = new Vec2[n];
             worldNormals = new Vec2[n];
+            // The normals below face outward for a positive signed area, so reverse the others.
             for (int i = 0; i < n; i++)
-            {
-                // Positive signed area is the winding the normals below assume.
                 vertices[i] = area > 0f ? v[i] : v[n - 1 - i];
-            }
             for (int i = 0; i < n; i++)
             {
                 Vec2 edge = vertices[(i + 1) % n] - vertices[i];
-                Vec2 normal = new Vec2(edge.Y, -edge.X);
-                normal.Normalize();
-                normals[i] = normal;
+                normals[i] = new Vec2(edge.Y, -edge.X);
+                normals[i].Normalize();
             }
         }
 
@@ -210,21 +186,10 @@ namespace Box2DX.Collision
             }
         }
 
-        internal override AABB ComputeAabb(XForm xf)
+        internal override void AddToAabb(XForm xf, float margin, ref AABB box)
         {
-            Vec2 first = xf.Apply(vertices[0]);
-            AABB box;
-            box.LowerBound = first;
-            box.UpperBound = first;
-            for (int i = 1; i < count; i++)
-            {
-                Vec2 p = xf.Apply(vertices[i]);
-                box.LowerBound.X = Math.Min(box.LowerBound.X, p.X);
-                box.LowerBound.Y = Math.Min(box.LowerBound.Y, p.Y);
-                box.UpperBound.X = Math.Max(box.UpperBound.X, p.X);
-                box.UpperBound.Y = Math.Max(box.UpperBound.Y, p.Y);
-            }
-            return box;
+            for (int i = 0; i < count; i++)
+                box.Include(xf.Apply(vertices[i]), margin);
         }
 
         internal override void ComputeMass(out float mass, out Vec2 center, out float inertia)
@@ -232,9 +197,7 @@ namespace Box2DX.Collision
             // Triangle fan about the vertex average, which keeps precision for far-off polygons.
             Vec2 reference = new Vec2(0f, 0f);
             for (int i = 0; i < count; i++)
-            {
                 reference += vertices[i];
-            }
             reference = reference * (1f / count);
 
             float area = 0f;
@@ -245,9 +208,8 @@ namespace Box2DX.Collision
                 Vec2 e1 = vertices[i] - reference;
                 Vec2 e2 = vertices[(i + 1) % count] - reference;
                 float d = MathUtil.Cross(e1, e2);
-                float triangleArea = 0.5f * d;
-                area += triangleArea;
-                c += (e1 + e2) * (triangleArea / 3f);
+                area += 0.5f * d;
+                c += (e1 + e2) * (d / 6f);
                 float intX2 = e1.X * e1.X + e2.X * e1.X + e2.X * e2.X;
                 float intY2 = e1.Y * e1.Y + e2.Y * e1.Y + e2.Y * e2.Y;
                 inertiaRef += (0.25f / 3f) * d * (intX2 + intY2);
@@ -291,13 +253,11 @@ namespace Box2DX.Collision
     }
 
     /// <summary>
-    /// Narrow-phase tests for circles and convex polygons.
+    /// Narrow-phase tests for circles and convex polygons. Points lie midway between the surfaces.
     /// </summary>
     internal static class Collider
     {
-        /// <summary>
-        /// Shapes closer than this count as touching.
-        /// </summary>
+        // Shapes closer than this count as touching.
         public const float TouchMargin = 0.005f;
 
         public static void Collide(Shape a, XForm xa, Shape b, XForm xb, ref Manifold m)
@@ -305,52 +265,39 @@ namespace Box2DX.Collision
             m.Count = 0;
             CircleShape ca = a as CircleShape;
             CircleShape cb = b as CircleShape;
-            if (ca != null && cb != null)
-            {
-                CollideCircles(xa.Apply(ca.localPosition), ca.radius, xb.Apply(cb.localPosition), cb.radius, ref m);
-            }
-            else if (ca == null && cb != null)
-            {
-                PolygonShape pa = (PolygonShape)a;
+            PolygonShape pa = a as PolygonShape;
+            PolygonShape pb = b as PolygonShape;
+            if (pa != null)
                 pa.UpdateWorld(xa);
+            if (pb != null)
+                pb.UpdateWorld(xb);
+
+            if (ca != null && cb != null)
+                CollideCircles(xa.Apply(ca.localPosition), ca.radius, xb.Apply(cb.localPosition), cb.radius, ref m);
+            else if (cb != null)
                 CollidePolygonCircle(pa, xb.Apply(cb.localPosition), cb.radius, ref m);
-            }
             else if (ca != null)
             {
-                PolygonShape pb = (PolygonShape)b;
-                pb.UpdateWorld(xb);
                 CollidePolygonCircle(pb, xa.Apply(ca.localPosition), ca.radius, ref m);
                 m.Normal = -m.Normal;
             }
             else
-            {
-                PolygonShape pa = (PolygonShape)a;
-                PolygonShape pb = (PolygonShape)b;
-                pa.UpdateWorld(xa);
-                pb.UpdateWorld(xb);
                 CollidePolygons(pa, pb, ref m);
-            }
         }
 
         private static void CollideCircles(Vec2 c1, float r1, Vec2 c2, float r2, ref Manifold m)
         {
             Vec2 d = c2 - c1;
-            float distSq = d.LengthSquared();
             float reach = r1 + r2 + TouchMargin;
-            if (distSq > reach * reach)
-            {
+            if (d.LengthSquared() > reach * reach)
                 return;
-            }
-            float dist = (float)Math.Sqrt(distSq);
-            Vec2 normal = dist > 1e-6f ? d * (1f / dist) : new Vec2(0f, -1f);
+            float dist = d.Length();
+            m.Normal = dist > 1e-6f ? d * (1f / dist) : new Vec2(0f, -1f);
             float separation = dist - r1 - r2;
-            m.Normal = normal;
-            m.Add(c1 + normal * (r1 + 0.5f * separation), separation);
+            m.Add(c1 + m.Normal * (r1 + 0.5f * separation), separation);
         }
 
-        /// <summary>
-        /// Polygon first, circle second: the normal points from the polygon to the circle.
-        /// </summary>
+        // The normal points from the polygon to the circle.
         private static void CollidePolygonCircle(PolygonShape p, Vec2 c, float r, ref Manifold m)
         {
             int edge = 0;
@@ -359,9 +306,7 @@ namespace Box2DX.Collision
             {
                 float s = MathUtil.Dot(p.worldNormals[i], c - p.worldVertices[i]);
                 if (s > r + TouchMargin)
-                {
                     return;
-                }
                 if (s > maxSeparation)
                 {
                     maxSeparation = s;
@@ -371,64 +316,38 @@ namespace Box2DX.Collision
 
             Vec2 v1 = p.worldVertices[edge];
             Vec2 v2 = p.worldVertices[(edge + 1) % p.count];
-            Vec2 normal;
-            float separation;
-            if (maxSeparation < 1e-6f)
+            Vec2 normal = p.worldNormals[edge];
+            float separation = maxSeparation - r;
+            // Outside the polygon and past an end of the nearest face: the corner is nearest.
+            Vec2 corner = MathUtil.Dot(c - v1, v2 - v1) <= 0f ? v1 : v2;
+            if (maxSeparation > 1e-6f && MathUtil.Dot(c - corner, v1 + v2 - corner - corner) <= 0f)
             {
-                // The centre is inside the polygon.
-                normal = p.worldNormals[edge];
-                separation = maxSeparation - r;
-            }
-            else if (MathUtil.Dot(c - v1, v2 - v1) <= 0f || MathUtil.Dot(c - v2, v1 - v2) <= 0f)
-            {
-                // Nearest to a corner.
-                Vec2 corner = MathUtil.Dot(c - v1, v2 - v1) <= 0f ? v1 : v2;
                 Vec2 d = c - corner;
                 float dist = d.Length();
                 if (dist > r + TouchMargin)
-                {
                     return;
-                }
-                normal = dist > 1e-6f ? d * (1f / dist) : p.worldNormals[edge];
+                if (dist > 1e-6f)
+                    normal = d * (1f / dist);
                 separation = dist - r;
-            }
-            else
-            {
-                normal = p.worldNormals[edge];
-                separation = maxSeparation - r;
             }
             m.Normal = normal;
             m.Add(c - normal * (r + 0.5f * separation), separation);
         }
 
-        /// <summary>
-        /// Largest separation of poly2 along the face normals of poly1, and the face giving it.
-        /// </summary>
+        // Largest separation of poly2 along the face normals of poly1, and the face giving it.
         private static float MaxSeparation(PolygonShape poly1, PolygonShape poly2, out int edge)
         {
             edge = 0;
             float best = float.MinValue;
-            for (int i = 0; i < poly1.count; i++)
+            for (int i = 0; i < poly1.count && best <= TouchMargin; i++)
             {
-                Vec2 n = poly1.worldNormals[i];
-                Vec2 v = poly1.worldVertices[i];
                 float deepest = float.MaxValue;
                 for (int j = 0; j < poly2.count; j++)
-                {
-                    float s = MathUtil.Dot(n, poly2.worldVertices[j] - v);
-                    if (s < deepest)
-                    {
-                        deepest = s;
-                    }
-                }
+                    deepest = Math.Min(deepest, MathUtil.Dot(poly1.worldNormals[i], poly2.worldVertices[j] - poly1.worldVertices[i]));
                 if (deepest > best)
                 {
                     best = deepest;
                     edge = i;
-                    if (best > TouchMargin)
-                    {
-                        break;
-                    }
                 }
             }
             return best;
@@ -436,95 +355,57 @@ namespace Box2DX.Collision
 
         private static void CollidePolygons(PolygonShape a, PolygonShape b, ref Manifold m)
         {
-            int edgeA;
+            int edgeA, edgeB;
             float separationA = MaxSeparation(a, b, out edgeA);
             if (separationA > TouchMargin)
-            {
                 return;
-            }
-            int edgeB;
             float separationB = MaxSeparation(b, a, out edgeB);
             if (separationB > TouchMargin)
-            {
                 return;
-            }
 
             // The reference face is on A unless B's is clearly better.
-            PolygonShape reference = a;
-            PolygonShape incident = b;
-            int edge = edgeA;
-            bool flip = false;
-            if (separationB > 0.98f * separationA + 0.001f)
-            {
-                reference = b;
-                incident = a;
-                edge = edgeB;
-                flip = true;
-            }
-
+            bool flip = separationB > 0.98f * separationA + 0.001f;
+            PolygonShape reference = flip ? b : a;
+            PolygonShape incident = flip ? a : b;
+            int edge = flip ? edgeB : edgeA;
             Vec2 normal = reference.worldNormals[edge];
             Vec2 r1 = reference.worldVertices[edge];
             Vec2 r2 = reference.worldVertices[(edge + 1) % reference.count];
 
             // The incident face is the one most facing against the reference normal.
             int incidentEdge = 0;
-            float minDot = float.MaxValue;
-            for (int i = 0; i < incident.count; i++)
-            {
-                float d = MathUtil.Dot(normal, incident.worldNormals[i]);
-                if (d < minDot)
-                {
-                    minDot = d;
+            for (int i = 1; i < incident.count; i++)
+                if (MathUtil.Dot(normal, incident.worldNormals[i]) < MathUtil.Dot(normal, incident.worldNormals[incidentEdge]))
                     incidentEdge = i;
-                }
-            }
             Vec2 p1 = incident.worldVertices[incidentEdge];
             Vec2 p2 = incident.worldVertices[(incidentEdge + 1) % incident.count];
 
             // Clip the incident face to the side planes of the reference face.
             Vec2 tangent = r2 - r1;
             tangent.Normalize();
-            if (!Clip(ref p1, ref p2, -tangent, -MathUtil.Dot(tangent, r1)))
-            {
+            if (!Clip(ref p1, ref p2, -tangent, -MathUtil.Dot(tangent, r1)) || !Clip(ref p1, ref p2, tangent, MathUtil.Dot(tangent, r2)))
                 return;
-            }
-            if (!Clip(ref p1, ref p2, tangent, MathUtil.Dot(tangent, r2)))
-            {
-                return;
-            }
 
             m.Normal = flip ? -normal : normal;
             float s1 = MathUtil.Dot(normal, p1 - r1);
-            if (s1 <= TouchMargin)
-            {
-                m.Add(p1 - normal * (0.5f * s1), s1);
-            }
             float s2 = MathUtil.Dot(normal, p2 - r1);
+            if (s1 <= TouchMargin)
+                m.Add(p1 - normal * (0.5f * s1), s1);
             if (s2 <= TouchMargin)
-            {
                 m.Add(p2 - normal * (0.5f * s2), s2);
-            }
         }
 
-        /// <summary>
-        /// Keeps the part of segment p1-p2 where Dot(n, p) is at most offset; false if none is left.
-        /// </summary>
+        // Keeps the part of segment p1-p2 where Dot(n, p) is at most offset; false if none is left.
         private static bool Clip(ref Vec2 p1, ref Vec2 p2, Vec2 n, float offset)
         {
             float d1 = MathUtil.Dot(n, p1) - offset;
             float d2 = MathUtil.Dot(n, p2) - offset;
             if (d1 > 0f && d2 > 0f)
-            {
                 return false;
-            }
             if (d1 > 0f)
-            {
                 p1 = p1 + (p2 - p1) * (d1 / (d1 - d2));
-            }
             else if (d2 > 0f)
-            {
                 p2 = p2 + (p1 - p2) * (d2 / (d2 - d1));
-            }
             return true;
         }
     }

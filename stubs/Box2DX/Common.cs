@@ -35,9 +35,7 @@ namespace Box2DX.Common
         {
             float length = Length();
             if (length < float.Epsilon)
-            {
                 return 0f;
-            }
             float inv = 1f / length;
             X *= inv;
             Y *= inv;
@@ -70,9 +68,7 @@ namespace Box2DX.Common
         }
     }
 
-    /// <summary>
-    /// Vector helpers used inside the library.
-    /// </summary>
+    // Vector helpers used inside the library.
     internal static class MathUtil
     {
         public static float Dot(Vec2 a, Vec2 b)
@@ -85,9 +81,7 @@ namespace Box2DX.Common
             return a.X * b.Y - a.Y * b.X;
         }
 
-        /// <summary>
-        /// Cross product of a scalar (angular velocity) with a vector.
-        /// </summary>
+        // Cross product of a scalar (angular velocity) with a vector.
         public static Vec2 Cross(float w, Vec2 v)
         {
             return new Vec2(-w * v.Y, w * v.X);
@@ -99,9 +93,7 @@ namespace Box2DX.Common
         }
     }
 
-    /// <summary>
-    /// Position and rotation of a body origin.
-    /// </summary>
+    // Position and rotation of a body origin.
     internal struct XForm
     {
         public Vec2 Position;
@@ -115,17 +107,13 @@ namespace Box2DX.Common
             Sin = (float)Math.Sin(angle);
         }
 
-        /// <summary>
-        /// Rotates a local vector into world orientation.
-        /// </summary>
+        // Rotates a local vector into world orientation.
         public Vec2 Rotate(Vec2 v)
         {
             return new Vec2(Cos * v.X - Sin * v.Y, Sin * v.X + Cos * v.Y);
         }
 
-        /// <summary>
-        /// Turns a local point into a world point.
-        /// </summary>
+        // Turns a local point into a world point.
         public Vec2 Apply(Vec2 v)
         {
             return new Vec2(Position.X + Cos * v.X - Sin * v.Y, Position.Y + Sin * v.X + Cos * v.Y);
