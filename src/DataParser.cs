@@ -140,7 +140,9 @@ namespace Restibo
                             po = new VoidAnchor(world, graphicsDevice, position);
                             break;
                         case "<BallSource>":
-                            po = Place(new BallSource(world, ReadFloat(reader), graphicsDevice), position);
+                            BallSource source = Place(new BallSource(world, ReadFloat(reader), graphicsDevice), position);
+                            source.SleepBall();
+                            po = source;
                             break;
                         case "<DestructableWall>":
                             Vector2 size = ReadVector(reader);

@@ -79,6 +79,15 @@ namespace Restibo.Tests
             get { return Manager.Screens.OfType<GameScreen>().Single(); }
         }
 
+        /// <summary>
+        /// Moves the player, and the camera with him as the game does when it wraps him round.
+        /// </summary>
+        public void Place(Vector2 position)
+        {
+            GameScreen.Player.Position = position;
+            Render();
+        }
+
         public void Frames(int count)
         {
             for (int i = 0; i < count; i++)
