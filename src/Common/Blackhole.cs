@@ -85,8 +85,7 @@ namespace Restibo.Common
 
             shapes.Add(circle);
 
-            // The world holds a single contact listener, so this replaces any listener set before
-            // this hole was made.
+            // Each hole adds its own listener; the world keeps every listener it is given.
             world.SetContactListener(new BlackHoleContactListener(this));
         }
 
