@@ -33,7 +33,7 @@ namespace Restibo.Common
             box.IsSensor = true;
             shapes.Add(box);
 
-            wall = new DestructableWall(world, width, height, graphicsDevice, threshold, false, this);
+            wall = new DestructableWall(world, width, height, graphicsDevice, threshold, true, this);
             wall.Position = position;
         }
 

@@ -382,6 +382,8 @@ namespace Restibo.Common
 							{
 								Main.audio.PlaySFX("saveptfull");
 								this.Powers = this.findNearestPowers();
+								this.game.LastSavePoint = this;
+								this.game.Data.SaveGameData(this.game.Slot);
 							}
 						}
 					}
@@ -402,8 +404,8 @@ namespace Restibo.Common
 						this.game.ScreenManager.AddScreen(new TeleportScreen(this.game));
 					}
 				}
-				// A save happens once on entry, and again only after DataChanged is set, so
-				// standing here does not write every tick.
+				// A save happens once on entry, when the point fills (above), and again only after
+				// DataChanged is set, so standing here does not write every tick.
 				if (this.game.DataChanged || this.game.LastSavePoint == null || this.game.LastSavePoint != this)
 				{
 					this.game.LastSavePoint = this;
