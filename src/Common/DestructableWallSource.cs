@@ -8,7 +8,7 @@ namespace Restibo.Common
 {
     /// <summary>
     /// Holds one DestructableWall as BallSource holds its ball: a sensor box where the wall
-    /// stands, which adds, updates and draws the wall and puts it back whole when slept.
+    /// stands, which adds, updates and draws the wall and makes it whole again when slept.
     /// </summary>
     public class DestructableWallSource : PhysicsObject
     {
@@ -46,7 +46,6 @@ namespace Restibo.Common
         {
             base.AddToWorld();
             wall.AddToWorld();
-            wall.Body.IgnoresGravity = true;
         }
 
         public override void Update(float dt)
@@ -56,16 +55,12 @@ namespace Restibo.Common
         }
 
         /// <summary>
-        /// The wall comes back whole, at the source and asleep.
+        /// The wall comes back whole and asleep.
         /// </summary>
         public void SleepWall()
         {
             wall.setSensor(false);
             Broken = false;
-            wall.Body.SetXForm(Utils.Convert(Position), 0);
-            wall.Body.SetLinearVelocity(new Box2DX.Common.Vec2(0, 0));
-            wall.Body.SetAngularVelocity(0);
-            wall.Body.IgnoresGravity = true;
             wall.Body.PutToSleep();
         }
 
