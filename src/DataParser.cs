@@ -80,6 +80,20 @@ namespace Restibo
             List<Blackhole> blackholes = new List<Blackhole>();
             Key[] keys = new Key[7];
 
+            // A pickup of the kind a level entry or a black hole's reward line names.
+            PowerUp Pickup(string kind, Vector2 at)
+            {
+                switch (kind)
+                {
+                    case "Bubble": bubbles.Add(Place(new Bubble(world), at)); return bubbles[bubbles.Count - 1];
+                    case "Claw": claws.Add(Place(new ClawP(world), at)); return claws[claws.Count - 1];
+                    case "Feather": feathers.Add(Place(new Feather(world), at)); return feathers[feathers.Count - 1];
+                    case "Spike": spikes.Add(Place(new Spike(world), at)); return spikes[spikes.Count - 1];
+                    case "Spring": springs.Add(Place(new Spring(world), at)); return springs[springs.Count - 1];
+                }
+                return null;
+            }
+
             using (Reader reader = new Reader(TitleContainer.OpenStream(path)))
             {
                 string tag;
@@ -94,19 +108,11 @@ namespace Restibo
                     switch (tag)
                     {
                         case "<Bubble>":
-                            bubbles.Add(Place(new Bubble(world), position));
-                            break;
                         case "<Feather>":
-                            feathers.Add(Place(new Feather(world), position));
-                            break;
                         case "<Spring>":
-                            springs.Add(Place(new Spring(world), position));
-                            break;
                         case "<Spike>":
-                            spikes.Add(Place(new Spike(world), position));
-                            break;
                         case "<Claw>":
-                            claws.Add(Place(new ClawP(world), position));
+                            Pickup(tag.Trim('<', '>'), position);
                             break;
                         case "<Key>":
                             Key key = Place(new Key(world, ReadInt(reader)), position);
@@ -115,15 +121,7 @@ namespace Restibo
                         case "<BlackHole>":
                             float radius = ReadFloat(reader);
                             int ballsNeeded = ReadInt(reader);
-                            PowerUp reward = null;
-                            switch (reader.ReadLine())
-                            {
-                                case "Bubble": bubbles.Add(Place(new Bubble(world), position)); reward = bubbles[bubbles.Count - 1]; break;
-                                case "Claw": claws.Add(Place(new ClawP(world), position)); reward = claws[claws.Count - 1]; break;
-                                case "Feather": feathers.Add(Place(new Feather(world), position)); reward = feathers[feathers.Count - 1]; break;
-                                case "Spike": spikes.Add(Place(new Spike(world), position)); reward = spikes[spikes.Count - 1]; break;
-                                case "Spring": springs.Add(Place(new Spring(world), position)); reward = springs[springs.Count - 1]; break;
-                            }
+                            PowerUp reward = Pickup(reader.ReadLine(), position);
                             blackholes.Add(Place(new Blackhole(world, radius, graphicsDevice, ballsNeeded, reward), position));
                             break;
                         case "<SavePoint>":
