@@ -61,7 +61,7 @@ namespace Restibo
             write += "[Density=" + Density + "]\n";
             write += "[Friction=" + Friction + "]\n";
             write += "[Restitution=" + Restitution + "]\n";
-            write += "</BoxObject>\n";
+            write += "</CircleObject>\n";
             return write;
         }
 

@@ -81,6 +81,7 @@ namespace Restibo
             p.origin = new Vector2(texture.Width / 2, texture.Height / 2);
             p.rotation = 0;
             p.scale = 1.0f;
+            p.rotIncrement = p.scaIncrement = p.alphaDecrement = 0;
         }
         /// <summary>
         /// Here alpha is the amount taken off the opacity each update, and the start angle is
@@ -208,6 +209,17 @@ namespace Restibo
                         0);
                 }
             }
+            // Additive particles get a batch of their own, translated by the camera like the
+            // world layer, which is then begun again for what is drawn after them.
+            spriteBatch.End();
+            spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(camera.X, camera.Y, 0));
+            foreach (Particle p in AdditiveParticles)
+            {
+                if (p.life > 0)
+                    spriteBatch.Draw(p.texture, p.pos * 50, null, new Color(p.color, (byte)p.alpha), p.rotation, p.origin, p.scale, SpriteEffects.None, 0);
+            }
+            spriteBatch.End();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(camera.X, camera.Y, 0));
         }
     }
 }

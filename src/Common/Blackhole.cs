@@ -94,9 +94,9 @@ namespace Restibo.Common
             //Destroy body here
             if (!complete)
             {   
-                // Exact equality, so the body is destroyed once, when the count first reaches
-                // ballsNeeded; a count that steps past it never completes the hole.
-                if (ballcounter == ballsNeeded)
+                // complete makes sure the body is destroyed once, when the count first reaches
+                // ballsNeeded, even if it steps past it.
+                if (ballcounter >= ballsNeeded)
                 {
                     complete = true;
                     world.DestroyBody(Body);

@@ -33,6 +33,8 @@ namespace Restibo.Common
 
         public static void LoadContent(ContentManager content)
         {
+            // Called before each game's level is read, so count starts again from the new claws.
+            count = 0;
             ClawTexture = content.Load<Texture2D>(@"Content\Restibo\RestiboClaw");
             clawBubble = content.Load<Texture2D>(@"Content\Thoughts\t_12");
 
@@ -41,8 +43,9 @@ namespace Restibo.Common
         public override void givePowers(Player pl)
         {
             pl.clawAmount++;
-            // Lowered here, and once more in Draw on the first frame the claw is Acquired.
+            // Lowered here, and countCheck cleared so Draw does not lower it again.
             count--;
+            countCheck = false;
             Acquired = true;
            Main.audio.PlaySFX("claw");
         }

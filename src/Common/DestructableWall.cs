@@ -77,14 +77,14 @@ namespace Restibo.Common
             // draws 100 pixels wide.
             spriteBatch.Draw(wallTexture, pos, null, tempcolor, Angle, origin, new Vector2(size.X * 50/256, size.Y * 50/256), SpriteEffects.None, .05f);
             // Inner panel at 40/256 is 80% of the outer one, leaving a border. Its grey is 255 *
-            // (11 - threshold) / 11: 0 is white, 11 is black, 5 gives 139.
-            spriteBatch.Draw(wallTexture, pos, null, new Color((byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f)), Angle, origin, new Vector2(size.X * 40 / 256, size.Y * 40 / 256), SpriteEffects.None, .05f);
+            // (11 - threshold) / 11: 0 is white, 11 is black, 5 gives 139. It fades with the frame.
+            spriteBatch.Draw(wallTexture, pos, null, new Color((byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f), tempcolor.A), Angle, origin, new Vector2(size.X * 40 / 256, size.Y * 40 / 256), SpriteEffects.None, .05f);
             
         }
 
         /// <summary>
         /// Every shape on the body is switched, not just the first. The destroyed flag follows the
-        /// sensor state and drives the fade in Draw.
+        /// sensor state and drives the fade in Draw, which runs for SHARD_TIME updates.
         /// </summary>
         public void setSensor(bool b)
         {
@@ -97,6 +97,7 @@ namespace Restibo.Common
                 bodyShape.IsSensor = b;
             }
             destroyed = b;
+            ShardTimer = SHARD_TIME;
         }
 
         public override void Update(float dt)
@@ -104,6 +105,8 @@ namespace Restibo.Common
             // VoidContactListener.Remove turns gravity back on for any non-void body that stops
             // touching a void. Setting it here every update keeps the wall floating.
             Body.IgnoresGravity = true;
+            if (ShardTimer > 0)
+                ShardTimer--;
             base.Update(dt);
         }
 

@@ -18,7 +18,6 @@ namespace Restibo.Common
         DestructableWall wall;
         Vector2 size;
         public int Threshold;
-        public bool Broken;
 
         public DestructableWallSource(World world, Vector2 position, float width, float height, int threshold, GraphicsDevice graphicsDevice)
             : base(world)
@@ -60,7 +59,6 @@ namespace Restibo.Common
         public void SleepWall()
         {
             wall.setSensor(false);
-            Broken = false;
             wall.Body.PutToSleep();
         }
 
@@ -68,8 +66,8 @@ namespace Restibo.Common
         {
             // A faint outline marks where the wall returns to.
             spriteBatch.Draw(sourceTexture, MPos, null, new Color(Color.White, 40), 0, new Vector2(sourceTexture.Width, sourceTexture.Height) / 2f, new Vector2(size.X * 50 / 256, size.Y * 50 / 256), SpriteEffects.None, 0);
-            if (!Broken)
-                wall.Draw(spriteBatch);
+            // A broken wall fades out in its own Draw.
+            wall.Draw(spriteBatch);
         }
 
         public override string WriteData()
@@ -94,7 +92,6 @@ namespace Restibo.Common
             if (wall != null && player != null && player.spikeAmount >= wall.ds.Threshold)
             {
                 wall.setSensor(true);
-                wall.ds.Broken = true;
             }
         }
     }

@@ -214,13 +214,13 @@ namespace Restibo.Common
 				{
 					if (array[4] == null || Vector2.Distance(this.Position, current.Position) < Vector2.Distance(this.Position, array[4].Position))
 					{
+						if (array[5] != null)
+						{
+							array[6] = array[5];
+						}
 						if (array[4] != null)
 						{
 							array[5] = array[4];
-						}
-						if (array[3] != null)
-						{
-							array[4] = array[3];
 						}
 						array[4] = current;
 						continue;

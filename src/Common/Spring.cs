@@ -28,6 +28,8 @@ namespace Restibo.Common
 
         public static void LoadContent(ContentManager content)
         {
+            // Called before each game's level is read, so count starts again from the new springs.
+            count = 0;
             springTexture = content.Load<Texture2D>(@"Content\Restibo\Spring");
             springBubble = content.Load<Texture2D>(@"Content\Thoughts\t_16");
         }
@@ -35,9 +37,9 @@ namespace Restibo.Common
         public override void givePowers(Player pl)
         {
             pl.springAmount++;
-            // givePowers lowers count here, and Draw lowers it once more on the first frame the
-            // spring is Acquired.
+            // givePowers lowers count here and clears countCheck, so Draw does not lower it again.
             count--;
+            countCheck = false;
             Acquired = true;
             Main.audio.PlaySFX("spring");
         }

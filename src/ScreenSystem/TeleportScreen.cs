@@ -85,28 +85,27 @@ namespace Restibo.ScreenSystem
                     {
                         teleportIndex = p;
                     }
-                    // Clicks are checked inside the loop, so with no save points neither button is
-                    // read.
-                    if (input.MouseState.LeftButton == ButtonState.Pressed && input.LastMouseState.LeftButton == ButtonState.Released)
+                }
+                // Clicks are read once, after the loop has found the point under the cursor.
+                if (input.MouseState.LeftButton == ButtonState.Pressed && input.LastMouseState.LeftButton == ButtonState.Released)
+                {
+                    if (teleportIndex != null)
                     {
-                        if (teleportIndex != null)
-                        {
-                            game.Player.Position = teleportIndex.Position;
-                            // The fade starts near the 200 dimming layer, so the step into black
-                            // is small.
-                            TRANSITION_ALPHA = 198;
-                            State = ScreenState.TransitionOff;
-                            game.CheckSong(true);
-                        }
-                        
+                        game.Player.Position = teleportIndex.Position;
+                        // The fade starts near the 200 dimming layer, so the step into black
+                        // is small.
+                        TRANSITION_ALPHA = 198;
+                        State = ScreenState.TransitionOff;
+                        game.CheckSong(true);
                     }
-                    if (input.MouseState.RightButton == ButtonState.Pressed && input.LastMouseState.RightButton == ButtonState.Released)
-                    {
-                        // Right-click closes at once, with no fade, and hands control back to the
-                        // game.
-                        game.State = ScreenState.Active;
-                        ScreenManager.RemoveScreen(this);
-                    }
+                    
+                }
+                if (input.MouseState.RightButton == ButtonState.Pressed && input.LastMouseState.RightButton == ButtonState.Released)
+                {
+                    // Right-click closes at once, with no fade, and hands control back to the
+                    // game.
+                    game.State = ScreenState.Active;
+                    ScreenManager.RemoveScreen(this);
                 }
             }
             else

@@ -44,11 +44,31 @@ namespace Restibo.Tests
             return data[data.Length / 2];
         }
 
-        static Friends[] FriendsOf(GameScreen game)
+        static T[] ObjectsOf<T>(GameScreen game)
         {
             List<PhysicsObject>[,] cells = (List<PhysicsObject>[,])typeof(GameScreen)
                 .GetField("objectList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-            return cells.Cast<List<PhysicsObject>>().SelectMany(c => c).OfType<Friends>().ToArray();
+            return cells.Cast<List<PhysicsObject>>().SelectMany(c => c).OfType<T>().ToArray();
+        }
+
+        /// <summary>
+        /// Draws one object alone on black, centred in a small target, and returns its centre pixel.
+        /// </summary>
+        static Color CentreOf(GameDriver d, PhysicsObject o)
+        {
+            GraphicsDevice device = d.Game.GraphicsDevice;
+            using (RenderTarget2D target = new RenderTarget2D(device, 9, 9))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Black);
+                d.Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(4 - o.Position.X * 50, 4 - o.Position.Y * 50, 0));
+                o.Draw(d.Manager.SpriteBatch);
+                d.Manager.SpriteBatch.End();
+                device.SetRenderTarget(null);
+                Color[] pixels = new Color[81];
+                target.GetData(pixels);
+                return pixels[40];
+            }
         }
 
         [Fact]
@@ -246,7 +266,7 @@ namespace Restibo.Tests
             {
                 GameScreen game = d.NewGame();
                 Player p = game.Player;
-                Friends[] friends = FriendsOf(game);
+                Friends[] friends = ObjectsOf<Friends>(game);
                 Assert.Equal(14, friends.Length);
                 for (int i = 0; i < 6; i++)
                     p.KeysAcquired[i] = true;
@@ -327,9 +347,16 @@ namespace Restibo.Tests
                 Assert.InRange(WalkAtTheWall(d, 90), 627.9f, 628.1f);
                 Assert.True(Near(d.Render(), frame, 1, Color.Honeydew) > 0);
 
-                // With one, the wall's threshold, it breaks: he walks on and it is gone.
+                // With one, the wall's threshold, it breaks: he walks on and it fades out, its
+                // panel with it.
+                DestructableWallSource wall = ObjectsOf<DestructableWallSource>(game).Single();
+                Color whole = CentreOf(d, wall);
                 p.spikeAmount = 1;
                 Assert.True(WalkAtTheWall(d, 90) > 630);
+                Color fading = CentreOf(d, wall);
+                d.Frames(300);
+                Color gone = CentreOf(d, wall);
+                Assert.True(whole.R > fading.R && fading.R > gone.R, whole + " " + fading + " " + gone);
                 d.Place(new Vector2(626.5f, -0.6f));
                 Assert.Equal(0, Near(d.Render(), frame, 1, Color.Honeydew));
 
