@@ -178,6 +178,28 @@ namespace Restibo.Tests
             }
         }
 
+        /// <summary>
+        /// Draws on black, as the world layer does, with the camera putting the world point at in
+        /// the middle of a 9 by 9 target, and returns the middle pixel.
+        /// </summary>
+        public Color CentrePixel(Vector2 at, Action<SpriteBatch, Vector2> draw)
+        {
+            GraphicsDevice device = Game.GraphicsDevice;
+            Vector2 camera = new Vector2(4, 4) - at * GameScreen.SCALE;
+            using (RenderTarget2D target = new RenderTarget2D(device, 9, 9))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Black);
+                Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(camera.X, camera.Y, 0));
+                draw(Manager.SpriteBatch, camera);
+                Manager.SpriteBatch.End();
+                device.SetRenderTarget(null);
+                Color[] pixels = new Color[81];
+                target.GetData(pixels);
+                return pixels[40];
+            }
+        }
+
         public void Dispose()
         {
             File.Delete(DataParser.SavePath(0));

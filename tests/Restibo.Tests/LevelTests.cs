@@ -51,26 +51,6 @@ namespace Restibo.Tests
             return cells.Cast<List<PhysicsObject>>().SelectMany(c => c).OfType<T>().ToArray();
         }
 
-        /// <summary>
-        /// Draws one object alone on black, centred in a small target, and returns its centre pixel.
-        /// </summary>
-        static Color CentreOf(GameDriver d, PhysicsObject o)
-        {
-            GraphicsDevice device = d.Game.GraphicsDevice;
-            using (RenderTarget2D target = new RenderTarget2D(device, 9, 9))
-            {
-                device.SetRenderTarget(target);
-                device.Clear(Color.Black);
-                d.Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(4 - o.Position.X * 50, 4 - o.Position.Y * 50, 0));
-                o.Draw(d.Manager.SpriteBatch);
-                d.Manager.SpriteBatch.End();
-                device.SetRenderTarget(null);
-                Color[] pixels = new Color[81];
-                target.GetData(pixels);
-                return pixels[40];
-            }
-        }
-
         [Fact]
         public void TouchingAPickupTakesItOnceWithItsSoundAndABurst()
         {
@@ -350,12 +330,12 @@ namespace Restibo.Tests
                 // With one, the wall's threshold, it breaks: he walks on and it fades out, its
                 // panel with it.
                 DestructableWallSource wall = ObjectsOf<DestructableWallSource>(game).Single();
-                Color whole = CentreOf(d, wall);
+                Color whole = d.CentrePixel(wall.Position, (batch, camera) => wall.Draw(batch));
                 p.spikeAmount = 1;
                 Assert.True(WalkAtTheWall(d, 90) > 630);
-                Color fading = CentreOf(d, wall);
+                Color fading = d.CentrePixel(wall.Position, (batch, camera) => wall.Draw(batch));
                 d.Frames(300);
-                Color gone = CentreOf(d, wall);
+                Color gone = d.CentrePixel(wall.Position, (batch, camera) => wall.Draw(batch));
                 Assert.True(whole.R > fading.R && fading.R > gone.R, whole + " " + fading + " " + gone);
                 d.Place(new Vector2(626.5f, -0.6f));
                 Assert.Equal(0, Near(d.Render(), frame, 1, Color.Honeydew));

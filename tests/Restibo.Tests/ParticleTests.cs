@@ -7,27 +7,6 @@ namespace Restibo.Tests
 {
     public class ParticleTests
     {
-        /// <summary>
-        /// Draws the particles as the world layer does, on black, with the camera at (4, 4), and
-        /// returns the pixel at the world origin.
-        /// </summary>
-        static Color Origin(GameDriver d, ParticleGenerator particles)
-        {
-            GraphicsDevice device = d.Game.GraphicsDevice;
-            using (RenderTarget2D target = new RenderTarget2D(device, 9, 9))
-            {
-                device.SetRenderTarget(target);
-                device.Clear(Color.Black);
-                d.Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(4, 4, 0));
-                particles.Draw(d.Manager.SpriteBatch, new Vector2(4, 4));
-                d.Manager.SpriteBatch.End();
-                device.SetRenderTarget(null);
-                Color[] pixels = new Color[81];
-                target.GetData(pixels);
-                return pixels[40];
-            }
-        }
-
         [Fact]
         public void APooledParticleTakesNoOldStepsAndAdditiveParticlesAreDrawn()
         {
@@ -42,11 +21,11 @@ namespace Restibo.Tests
                 // adds to its red.
                 particles.addParticle(10, Vector2.Zero, Vector2.Zero, square, Color.Red);
                 particles.Update();
-                Assert.True(Origin(d, particles).R > 250);
+                Assert.True(d.CentrePixel(Vector2.Zero, particles.Draw).R > 250);
 
                 particles.addParticle(10, Vector2.Zero, Vector2.Zero, 0, 0, 0, square, Color.Blue, SpriteBlendMode.Additive);
                 particles.Update();
-                Color both = Origin(d, particles);
+                Color both = d.CentrePixel(Vector2.Zero, particles.Draw);
                 Assert.True(both.R > 250 && both.B > 250, both.ToString());
             }
         }
