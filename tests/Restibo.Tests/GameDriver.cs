@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Restibo.Common;
 using Restibo.ScreenSystem;
 using Xunit;
 
@@ -159,6 +162,16 @@ namespace Restibo.Tests
                 Game.RunOneFrame();
             }
             return condition();
+        }
+
+        /// <summary>
+        /// The level's objects of one kind, read from every section of the game screen's grid.
+        /// </summary>
+        public static T[] ObjectsOf<T>(GameScreen game)
+        {
+            List<PhysicsObject>[,] cells = (List<PhysicsObject>[,])typeof(GameScreen)
+                .GetField("objectList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            return cells.Cast<List<PhysicsObject>>().SelectMany(c => c).OfType<T>().ToArray();
         }
 
         /// <summary>

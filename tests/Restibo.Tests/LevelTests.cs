@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -42,13 +40,6 @@ namespace Restibo.Tests
             Color[] data = new Color[texture.Width * texture.Height];
             texture.GetData(data);
             return data[data.Length / 2];
-        }
-
-        static T[] ObjectsOf<T>(GameScreen game)
-        {
-            List<PhysicsObject>[,] cells = (List<PhysicsObject>[,])typeof(GameScreen)
-                .GetField("objectList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-            return cells.Cast<List<PhysicsObject>>().SelectMany(c => c).OfType<T>().ToArray();
         }
 
         [Fact]
@@ -246,7 +237,7 @@ namespace Restibo.Tests
             {
                 GameScreen game = d.NewGame();
                 Player p = game.Player;
-                Friends[] friends = ObjectsOf<Friends>(game);
+                Friends[] friends = GameDriver.ObjectsOf<Friends>(game);
                 Assert.Equal(14, friends.Length);
                 for (int i = 0; i < 6; i++)
                     p.KeysAcquired[i] = true;
@@ -329,7 +320,7 @@ namespace Restibo.Tests
 
                 // With one, the wall's threshold, it breaks: he walks on and it fades out, its
                 // panel with it.
-                DestructableWallSource wall = ObjectsOf<DestructableWallSource>(game).Single();
+                DestructableWallSource wall = GameDriver.ObjectsOf<DestructableWallSource>(game).Single();
                 Color whole = d.CentrePixel(wall.Position, (batch, camera) => wall.Draw(batch));
                 p.spikeAmount = 1;
                 Assert.True(WalkAtTheWall(d, 90) > 630);

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Restibo.Common;
 using Restibo.ScreenSystem;
@@ -48,16 +46,6 @@ namespace Restibo.Tests
         static bool VoidGrey(Color c)
         {
             return c.R > 60 && c.R < 140 && Math.Abs(c.G - c.B) <= 8 && c.B > 60 && c.B < 140;
-        }
-
-        static VoidGate Gate(GameScreen game)
-        {
-            FieldInfo field = typeof(GameScreen).GetField("objectList", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (List<PhysicsObject> list in (List<PhysicsObject>[,])field.GetValue(game))
-                foreach (PhysicsObject po in list)
-                    if (po is VoidGate)
-                        return (VoidGate)po;
-            return null;
         }
 
         [Fact]
@@ -296,7 +284,7 @@ namespace Restibo.Tests
             {
                 GameScreen game = d.NewGame();
                 Player player = game.Player;
-                VoidGate gate = Gate(game);
+                VoidGate gate = GameDriver.ObjectsOf<VoidGate>(game)[0];
                 float min = float.MaxValue, max = float.MinValue, path = 0;
                 Vector2 last = gate.Position;
                 for (int i = 0; i < 400; i++)
