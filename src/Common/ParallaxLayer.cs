@@ -86,11 +86,11 @@ namespace Restibo.Common
         {
             // Alpha 48 dims both hill layers. All hills share it, so changing it changes their
             // blend together.
-            byte gray = 48;
+            byte hillAlpha = 48;
 
             // Stars pulse with sin(rot * 8); rot grows 0.01 per Draw, so one full twinkle cycle
             // takes about 2π / 0.08 ≈ 79 calls.
-            float rot2 = (float)Math.Sin(rot * 8.0);
+            float starRotation = (float)Math.Sin(rot * 8.0);
 
             // The far hill is stretched 2x wide and 10x tall, so it tiles every hill2.Width * 2.
             // The offset is taken modulo that width, so the strip repeats; the copies one tile
@@ -99,7 +99,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill2,
                     new Vector2((camera.X * 0.9f) % (hill2.Width * 2), -hill2.Height * 10),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, new Vector2(2.0f, 10.0f),
                     SpriteEffects.None,
                     0.0f);
@@ -109,7 +109,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill2,
                     new Vector2(-hill2.Width * 2 + (camera.X * 0.9f) % (hill2.Width * 2), -hill2.Height * 10),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, new Vector2(2.0f, 10.0f),
                     SpriteEffects.None,
                     0.0f);
@@ -119,7 +119,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill2,
                     new Vector2(hill2.Width * 2 + (camera.X * 0.9f) % (hill2.Width * 2), -hill2.Height * 10),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, new Vector2(2.0f, 10.0f),
                     SpriteEffects.None,
                     0.0f);
@@ -129,7 +129,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill1,
                     new Vector2((camera.X * 0.95f) % hill1.Width, -(hill1.Height)),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, 1.0f,
                     SpriteEffects.None,
                     0.0f);
@@ -137,7 +137,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill1,
                     new Vector2(-hill1.Width + (camera.X * 0.95f) % hill1.Width, -(hill1.Height)),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, 1.0f,
                     SpriteEffects.None,
                     0.0f);
@@ -145,7 +145,7 @@ namespace Restibo.Common
             spriteBatch.Draw(hill1,
                     new Vector2(hill1.Width + (camera.X * 0.95f) % hill1.Width, -(hill1.Height)),
                     null,
-                    new Color(Color.White, gray), 0.0f,
+                    new Color(Color.White, hillAlpha), 0.0f,
                     Vector2.Zero, 1.0f,
                     SpriteEffects.None,
                     0.0f);
@@ -178,7 +178,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(stars[2],
                     layer3[i] + new Vector2(camera.X * 0.9f, 0.0f),
                     null,
-                    new Color(Color.White, (byte)128), rot2,
+                    new Color(Color.White, (byte)128), starRotation,
                     new Vector2(stars[2].Width / 2, stars[2].Height / 2),
                     1.0f,
                     SpriteEffects.None,
@@ -188,7 +188,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(stars[3],
                     layer4[i] + new Vector2(camera.X * 0.9f, 0.0f),
                     null,
-                    new Color(Color.White, (byte)128), rot2,
+                    new Color(Color.White, (byte)128), starRotation,
                     new Vector2(stars[3].Width / 2, stars[3].Height / 2),
                     1.0f,
                     SpriteEffects.None,
@@ -198,7 +198,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(stars[4],
                     layer5[i] + new Vector2(camera.X * 0.9f, 0.0f),
                     null,
-                    new Color(Color.White, (byte)128), rot2,
+                    new Color(Color.White, (byte)128), starRotation,
                     new Vector2(stars[4].Width / 2, stars[4].Height / 2),
                     1.0f,
                     SpriteEffects.None,
@@ -208,7 +208,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(stars[5],
                     layer6[i] + new Vector2(camera.X * 0.9f, 0.0f),
                     null,
-                    new Color(Color.White, (byte)128), rot2,
+                    new Color(Color.White, (byte)128), starRotation,
                     new Vector2(stars[5].Width / 2, stars[5].Height / 2),
                     1.0f,
                     SpriteEffects.None,
@@ -218,7 +218,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(stars[6],
                     layer7[i] + new Vector2(camera.X * 0.9f, 0.0f),
                     null,
-                    new Color(Color.White, (byte)128), rot2,
+                    new Color(Color.White, (byte)128), starRotation,
                     new Vector2(stars[6].Width / 2, stars[6].Height / 2),
                     1.0f,
                     SpriteEffects.None,

@@ -150,7 +150,7 @@ namespace Restibo.Common
 		/// </summary>
 		private PowerUp[] findNearestPowers()
 		{
-			PowerUp[] array = new PowerUp[7];
+			PowerUp[] nearest = new PowerUp[7];
 			List<PowerUp> dataPowerUps = this.game.Data.PowersUps();
 			Key[] keys = this.game.keys;
 			for (int i = 0; i < keys.Length; i++)
@@ -160,88 +160,88 @@ namespace Restibo.Common
 				{
 					// A new nearest key pushes the old first and second down one slot, and the old
 					// third drops out.
-					if (array[0] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, array[0].Position))
+					if (nearest[0] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, nearest[0].Position))
 					{
-						if (array[1] != null)
+						if (nearest[1] != null)
 						{
-							array[2] = array[1];
+							nearest[2] = nearest[1];
 						}
-						if (array[0] != null)
+						if (nearest[0] != null)
 						{
-							array[1] = array[0];
+							nearest[1] = nearest[0];
 						}
-						array[0] = key;
+						nearest[0] = key;
 					}
 					else
 					{
-						if (array[1] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, array[1].Position))
+						if (nearest[1] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, nearest[1].Position))
 						{
-							if (array[1] != null)
+							if (nearest[1] != null)
 							{
-								array[2] = array[1];
+								nearest[2] = nearest[1];
 							}
-							array[1] = key;
+							nearest[1] = key;
 							continue;
 						}
-						if (array[2] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, array[2].Position))
+						if (nearest[2] == null || Vector2.Distance(this.Position, key.Position) < Vector2.Distance(this.Position, nearest[2].Position))
 						{
-							array[2] = key;
+							nearest[2] = key;
 							continue;
 						}
 					}
 				}
 			}
 			// The same insertion is done for power-ups across slots 3 to 6.
-			foreach (PowerUp current in dataPowerUps)
+			foreach (PowerUp powerUp in dataPowerUps)
 			{
-				if (array[3] == null || Vector2.Distance(this.Position, current.Position) < Vector2.Distance(this.Position, array[3].Position))
+				if (nearest[3] == null || Vector2.Distance(this.Position, powerUp.Position) < Vector2.Distance(this.Position, nearest[3].Position))
 				{
-					if (array[5] != null)
+					if (nearest[5] != null)
 					{
-						array[6] = array[5];
+						nearest[6] = nearest[5];
 					}
-					if (array[4] != null)
+					if (nearest[4] != null)
 					{
-						array[5] = array[4];
+						nearest[5] = nearest[4];
 					}
-					if (array[3] != null)
+					if (nearest[3] != null)
 					{
-						array[4] = array[3];
+						nearest[4] = nearest[3];
 					}
-					array[3] = current;
+					nearest[3] = powerUp;
 				}
 				else
 				{
-					if (array[4] == null || Vector2.Distance(this.Position, current.Position) < Vector2.Distance(this.Position, array[4].Position))
+					if (nearest[4] == null || Vector2.Distance(this.Position, powerUp.Position) < Vector2.Distance(this.Position, nearest[4].Position))
 					{
-						if (array[5] != null)
+						if (nearest[5] != null)
 						{
-							array[6] = array[5];
+							nearest[6] = nearest[5];
 						}
-						if (array[4] != null)
+						if (nearest[4] != null)
 						{
-							array[5] = array[4];
+							nearest[5] = nearest[4];
 						}
-						array[4] = current;
+						nearest[4] = powerUp;
 						continue;
 					}
-					if (array[5] == null || Vector2.Distance(this.Position, current.Position) < Vector2.Distance(this.Position, array[5].Position))
+					if (nearest[5] == null || Vector2.Distance(this.Position, powerUp.Position) < Vector2.Distance(this.Position, nearest[5].Position))
 					{
-						if (array[5] != null)
+						if (nearest[5] != null)
 						{
-							array[6] = array[5];
+							nearest[6] = nearest[5];
 						}
-						array[5] = current;
+						nearest[5] = powerUp;
 						continue;
 					}
-					if (array[6] == null || Vector2.Distance(this.Position, current.Position) < Vector2.Distance(this.Position, array[6].Position))
+					if (nearest[6] == null || Vector2.Distance(this.Position, powerUp.Position) < Vector2.Distance(this.Position, nearest[6].Position))
 					{
-						array[6] = current;
+						nearest[6] = powerUp;
 						continue;
 					}
 				}
 			}
-			return array;
+			return nearest;
 		}
 
 		/// <summary>
@@ -432,25 +432,25 @@ namespace Restibo.Common
 			{
 				if (this.plusBubbles != 0)
 				{
-					int num = this.Bubbles + this.plusBubbles;
+					int previewBubbles = this.Bubbles + this.plusBubbles;
 					// A ring is capped at full. For example, with 23 bubbles ring 0 and ring 1 are
 					// full, and ring 2 shows 3 of 10.
 					if (this.Bubbles + this.plusBubbles - i * 10 >= 10)
 					{
-						num = (i + 1) * 10;
+						previewBubbles = (i + 1) * 10;
 					}
 					// The first draw is the semi-transparent preview of bubbles the player could
 					// add. Only the bottom fraction of the circle is cut and shifted down so it
 					// fills upward. A ring below its range gets a negative fraction and height, so
 					// nothing is drawn for it.
-					spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)num - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)num - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)num - (float)i * 10f) / 10f)))), new Color(Color.Black, 150), 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+					spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)))), new Color(Color.Black, 150), 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 				}
-				int num2 = this.Bubbles;
+				int filledBubbles = this.Bubbles;
 				if (this.Bubbles - i * 10 >= 10)
 				{
-					num2 = (i + 1) * 10;
+					filledBubbles = (i + 1) * 10;
 				}
-				spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)num2 - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)num2 - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)num2 - (float)i * 10f) / 10f)))), Color.White, 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+				spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)))), Color.White, 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 			}
 			// The frame is drawn over the fills so its outline hides the circle edges.
 			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(SavePoint.saveTextures[this.Size - 1].Height / 2)), 1f, SpriteEffects.None, 0f);
@@ -472,49 +472,49 @@ namespace Restibo.Common
 				{
 					if (this.Powers[j] != null)
 					{
-						Vector2 value = this.Powers[j].Position - this.Position;
+						Vector2 offset = this.Powers[j].Position - this.Position;
 						// The level wraps horizontally. The pointer takes the shorter way round
 						// when the direct gap exceeds half the width.
-						if (Math.Abs(value.X) > (float)this.game.Width / 2f)
+						if (Math.Abs(offset.X) > (float)this.game.Width / 2f)
 						{
 							if (this.Powers[j].Position.X < this.Position.X)
 							{
-								value.X += (float)this.game.Width;
+								offset.X += (float)this.game.Width;
 							}
 							else
 							{
-								value.X -= (float)this.game.Width;
+								offset.X -= (float)this.game.Width;
 							}
 						}
-						value.Normalize();
+						offset.Normalize();
 						// The pointer sits one texture width, in units, from the centre.
-						value *= (float)SavePoint.saveTextures[this.Size - 1].Width / 50f;
-						float rotation = (float)Math.Atan2((double)value.Y, (double)value.X);
+						offset *= (float)SavePoint.saveTextures[this.Size - 1].Width / 50f;
+						float rotation = (float)Math.Atan2((double)offset.Y, (double)offset.X);
 						// Plus a quarter turn because the pointer art points up while Atan2
 						// measures from +X.
-						spriteBatch.Draw(SavePoint.pCircle, (this.Position + value) * 50f, null, new Color(Color.Black, 192), rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
+						spriteBatch.Draw(SavePoint.pCircle, (this.Position + offset) * 50f, null, new Color(Color.Black, 192), rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
 						if (this.Powers[j] is Feather)
 						{
-							spriteBatch.Draw(SavePoint.feather, (this.Position + value) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.feather.Width / 2), (float)(SavePoint.feather.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.feather, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.feather.Width / 2), (float)(SavePoint.feather.Height / 2)), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spike)
 						{
-							spriteBatch.Draw(SavePoint.spike, (this.Position + value) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spike.Width / 2), (float)(SavePoint.spike.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spike, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spike.Width / 2), (float)(SavePoint.spike.Height / 2)), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spring)
 						{
-							spriteBatch.Draw(SavePoint.spring, (this.Position + value) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spring.Width / 2), (float)(SavePoint.spring.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spring, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spring.Width / 2), (float)(SavePoint.spring.Height / 2)), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is ClawP)
 						{
-							spriteBatch.Draw(SavePoint.claw, (this.Position + value) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.claw.Width / 2), (float)(SavePoint.claw.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.claw, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.claw.Width / 2), (float)(SavePoint.claw.Height / 2)), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Key)
 						{
 							// Number is used directly as the index, so it must be 0 to 6.
-							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + value) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2), (float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2)), 0.3f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2), (float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2)), 0.3f, SpriteEffects.None, 0f);
 						}
-						spriteBatch.Draw(SavePoint.pointer, (this.Position + value) * 50f, null, Color.White, rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
+						spriteBatch.Draw(SavePoint.pointer, (this.Position + offset) * 50f, null, Color.White, rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
 					}
 				}
 			}

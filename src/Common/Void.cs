@@ -110,15 +110,15 @@ namespace Restibo.Common
         {
             if ((point.Shape2.GetBody().GetUserData() as Void) != null && (point.Shape1.GetBody().GetUserData() as Player) != null)
             {
-                Player temp = (point.Shape1.GetBody().GetUserData() as Player);
-                temp.InVoid = true;
-                temp.Body.IgnoresGravity = true;
+                Player player = (point.Shape1.GetBody().GetUserData() as Player);
+                player.InVoid = true;
+                player.Body.IgnoresGravity = true;
             }
             if ((point.Shape1.GetBody().GetUserData() as Void) != null && (point.Shape2.GetBody().GetUserData() as Player) != null)
             {
-                Player temp = ((point.Shape2.GetBody().GetUserData() as Player));
-                temp.InVoid = true;
-                temp.Body.IgnoresGravity = true;
+                Player player = ((point.Shape2.GetBody().GetUserData() as Player));
+                player.InVoid = true;
+                player.Body.IgnoresGravity = true;
             }
         }
 

@@ -298,11 +298,11 @@ namespace Restibo.ScreenSystem
             p7 = new Terrain(world, platforms7, platforms7[0], 0, 1, 0f);
             p8 = new Terrain(world, platforms8, platforms8[0], 0, 1, 0f);
 
-            Terrain temp = new Terrain(world, platforms3, platforms3[0], 0, 1, 0f);
-            Terrain temp2 = new Terrain(world, tutPlat1, tutPlat1[0], 0, 1, 0f);
-            Terrain temp3 = new Terrain(world, tutPlat2, tutPlat2[0], 0, 1, 0f);
-            Terrain temp4 = new Terrain(world, tutPlat4, tutPlat4[0], 0, 1, 0f);
-            Terrain temp5 = new Terrain(world, tutPlat5, tutPlat5[0], 0, 1, 0f);
+            Terrain shaftFloor = new Terrain(world, platforms3, platforms3[0], 0, 1, 0f);
+            Terrain tutTerrain1 = new Terrain(world, tutPlat1, tutPlat1[0], 0, 1, 0f);
+            Terrain tutTerrain2 = new Terrain(world, tutPlat2, tutPlat2[0], 0, 1, 0f);
+            Terrain tutTerrain4 = new Terrain(world, tutPlat4, tutPlat4[0], 0, 1, 0f);
+            Terrain tutTerrain5 = new Terrain(world, tutPlat5, tutPlat5[0], 0, 1, 0f);
 
             AddObject(p1);
             AddObject(p2);
@@ -311,23 +311,23 @@ namespace Restibo.ScreenSystem
             AddObject(p6);
             AddObject(p7);
             AddObject(p8);
-            AddObject(temp);
+            AddObject(shaftFloor);
             // The tutorial pieces all lie in the shaft near x 540 to 568, which maps to section
             // [6, 0]. They are added there directly, and the computed location is not used.
-            Vector2 location = determineLocation(temp);
-            objectList[6, 0].Add(temp);
-            AddObject(temp2);
-            location = determineLocation(temp2);
-            objectList[6, 0].Add(temp2);
-            AddObject(temp3);
-            location = determineLocation(temp3);
-            objectList[6, 0].Add(temp3);
-            AddObject(temp4);
-            location = determineLocation(temp4);
-            objectList[6, 0].Add(temp4);
-            AddObject(temp5);
-            location = determineLocation(temp5);
-            objectList[6, 0].Add(temp5);
+            Vector2 location = determineLocation(shaftFloor);
+            objectList[6, 0].Add(shaftFloor);
+            AddObject(tutTerrain1);
+            location = determineLocation(tutTerrain1);
+            objectList[6, 0].Add(tutTerrain1);
+            AddObject(tutTerrain2);
+            location = determineLocation(tutTerrain2);
+            objectList[6, 0].Add(tutTerrain2);
+            AddObject(tutTerrain4);
+            location = determineLocation(tutTerrain4);
+            objectList[6, 0].Add(tutTerrain4);
+            AddObject(tutTerrain5);
+            location = determineLocation(tutTerrain5);
+            objectList[6, 0].Add(tutTerrain5);
             #endregion
             
             // From here on, each object is filed under the section of its own position, so the
@@ -534,8 +534,8 @@ namespace Restibo.ScreenSystem
         /// </summary>
         public void RemoveObject(PhysicsObject obj)
         {
-            Vector2 temp = determineLocation(obj);
-            objectList[(int)temp.X, (int)temp.Y].Remove(obj);
+            Vector2 section = determineLocation(obj);
+            objectList[(int)section.X, (int)section.Y].Remove(obj);
             obj.RemoveFromWorld();
         }
 
@@ -700,39 +700,39 @@ namespace Restibo.ScreenSystem
         /// </summary>
         public Vector2 determineLocation(PhysicsObject po)
         {
-            Vector2 abc = new Vector2();
-            abc.X = (int)((po.Position.X * SCALE) / (4500));
-            float temp = po.Position.Y*SCALE;
-            if(temp > -500)
+            Vector2 section = new Vector2();
+            section.X = (int)((po.Position.X * SCALE) / (4500));
+            float pixelY = po.Position.Y*SCALE;
+            if(pixelY > -500)
             {
-                    abc.Y = 0;
+                    section.Y = 0;
             }
-            else if(temp > -4000)
+            else if(pixelY > -4000)
             {
-                    abc.Y = 1;
+                    section.Y = 1;
             }
-            else if(temp > -7500)
+            else if(pixelY > -7500)
             {
-                abc.Y = 2;
+                section.Y = 2;
             }
-            else if (temp > -12000)
+            else if (pixelY > -12000)
             {
-                abc.Y = 3;
+                section.Y = 3;
             }
-            else if (temp > -17500)
+            else if (pixelY > -17500)
             {
-                abc.Y = 4;
+                section.Y = 4;
             }
-            else if (temp > -24000)
+            else if (pixelY > -24000)
             {
-                abc.Y = 5;
+                section.Y = 5;
             }
-            else if (temp > -32000)
+            else if (pixelY > -32000)
             {
-                abc.Y = 6;
+                section.Y = 6;
             }
 
-                return abc;
+                return section;
         }
 
         /// <summary>
@@ -769,12 +769,12 @@ namespace Restibo.ScreenSystem
         /// </summary>
         public void CheckSong(bool teleport)
         {
-            Vector2 temp = determineLocation(Player);
+            Vector2 section = determineLocation(Player);
 
             opx = px;
             opy = py;
-            px = (int)temp.X;
-            py = (int)temp.Y;
+            px = (int)section.X;
+            py = (int)section.Y;
 
             if (px > 6)
                 px = 6;
@@ -789,7 +789,7 @@ namespace Restibo.ScreenSystem
                     Main.audio.SwapSong(songLocations[px, py]);
                 // Only the new section stays awake. Objects in it wake through their own contacts
                 // or updates.
-                UpdateObjectList((int)temp.X, (int)temp.Y);
+                UpdateObjectList((int)section.X, (int)section.Y);
             }
 
         }

@@ -53,10 +53,10 @@ namespace Restibo.ScreenSystem
 
             // Fill fraction of the giant bubble. For example, 773 bubbles out of 1547 gives about
             // 0.5.
-            float tempFloat = (float)(player.totalBubbles) / 1547;
+            float fill = (float)(player.totalBubbles) / 1547;
             // Takes the bottom rows of the texture. At a height of 200 and a fraction of 0.5, the
             // source starts at Y 100 and is 100 rows tall.
-            srcRect = new Rectangle(0, (int)(gigaBubble.Height - (gigaBubble.Height*tempFloat)), gigaBubble.Width, (int)(gigaBubble.Height * tempFloat));
+            srcRect = new Rectangle(0, (int)(gigaBubble.Height - (gigaBubble.Height*fill)), gigaBubble.Width, (int)(gigaBubble.Height * fill));
 
             // Key files are numbered from 1; the ui files are numbered from 0.
             for (int i = 0; i < 7; i++)
@@ -107,13 +107,13 @@ namespace Restibo.ScreenSystem
             {
                 // Keys not yet acquired are dimmed to alpha 100. KeysAcquired needs at least 7
                 // entries.
-                Byte temp = 100;
+                Byte alpha = 100;
                 if (player.KeysAcquired[i])
                 {
-                    temp = 255;
+                    alpha = 255;
                 }
                 // Keys are laid out in a row, 80 pixels apart, starting at x 280.
-                ScreenManager.SpriteBatch.Draw(key[i], new Vector2(280 + 80 * (i), 560), null, new Color(Color.White, temp), 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
+                ScreenManager.SpriteBatch.Draw(key[i], new Vector2(280 + 80 * (i), 560), null, new Color(Color.White, alpha), 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
             }
             ScreenManager.SpriteBatch.DrawString(menuSpriteFont, "" + player.bubbleAmount, new Vector2(840, 210), Color.White);
             ScreenManager.SpriteBatch.DrawString(menuSpriteFont, player.totalBubbles + " / 1547", new Vector2(860, 535), Color.White);
