@@ -18,7 +18,6 @@ namespace Restibo.Common
         public Ball(World world,int radius)
             : base(world, BallTexture, 5f, 0f, 0f)
         {
-            texture = texture;
             this.radius = texture.Width / 100f;
 
             CircleDef circle = new CircleDef();

@@ -20,7 +20,6 @@ namespace Restibo.Common
         public BallSource(World world, float radius, GraphicsDevice graphicsDevice) 
             : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * 50f), 1, Color.Firebrick, Color.Firebrick), 0, 0, 0)
         {
-            texture = texture;
             // Half the texture width in pixels, converted back at 50 pixels per unit.
             this.radius = texture.Width / 100f;
 

@@ -65,7 +65,6 @@ namespace Restibo.Common
         public Blackhole(World world, float radius, GraphicsDevice graphicsDevice, int ballsNeeded, PowerUp reward)
             : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * 50), 1, Color.Black, Color.Black), 0, 0, 0)
         {
-            texture = texture;
             // Texture width is radius * 50 pixels, so dividing by 100 gives half the world radius,
             // e.g. radius 2 gives 100 px and 1.0.
             this.radius = texture.Width / 100f;
@@ -105,7 +104,7 @@ namespace Restibo.Common
             base.Update(dt);
         }
 
-        public static new void LoadContent(ContentManager content)
+        public static void LoadContent(ContentManager content)
         {
             BHTexture = content.Load<Texture2D>("Content\\BlackHole");
         }
@@ -118,7 +117,7 @@ namespace Restibo.Common
                 spriteBatch.Draw(BHTexture, Position * 50, null,
                     new Color(Color.White,
                             (byte)(255 * (float)(ballsNeeded - ballcounter) / (float)ballsNeeded)),
-                            0.0f, new Vector2((float)BHTexture.Width, BHTexture.Height) / 2, 1.0f, SpriteEffects.None, 0);
+                            0.0f, new Vector2(BHTexture.Width, BHTexture.Height) / 2, 1.0f, SpriteEffects.None, 0);
         }
 
         

@@ -88,7 +88,7 @@ namespace Restibo.Common
         /// </summary>
         public void setSensor(bool b)
         {
-            Box2DX.Collision.Shape bodyShape = Body.GetShapeList(); ;
+            Box2DX.Collision.Shape bodyShape = Body.GetShapeList();
             bodyShape.IsSensor = b;
 
             while (bodyShape.GetNext() != null)

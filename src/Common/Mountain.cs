@@ -46,7 +46,7 @@ namespace Restibo.Common
 
 		public override void Draw(SpriteBatch spriteBatch)
 		{
-			Vector2 origin = new Vector2((float)Mountain.mountainTexture.Width, (float)Mountain.mountainTexture.Height) / 2f;
+			Vector2 origin = new Vector2(Mountain.mountainTexture.Width, Mountain.mountainTexture.Height) / 2f;
 			// The 256-pixel texture is scaled to the size in units times 50 pixels per unit.
 			spriteBatch.Draw(Mountain.mountainTexture, 50f * this.Position, null, Color.White, this.Angle, origin, new Vector2(this.size.X * 50f / 256f, this.size.Y * 50f / 256f), SpriteEffects.None, 0.02f);
 		}
@@ -57,34 +57,10 @@ namespace Restibo.Common
 		public override string WriteData()
 		{
 			string text = "<Mountain>\n";
-			string text2 = text;
-			text = string.Concat(new object[]
-			{
-				text2,
-				this.Position.X,
-				"\n"
-			});
-			string text3 = text;
-			text = string.Concat(new object[]
-			{
-				text3,
-				this.Position.Y,
-				"\n"
-			});
-			string text4 = text;
-			text = string.Concat(new object[]
-			{
-				text4,
-				this.size.X,
-				"\n"
-			});
-			string text5 = text;
-			text = string.Concat(new object[]
-			{
-				text5,
-				this.size.Y,
-				"\n"
-			});
+			text = text + this.Position.X + "\n";
+			text = text + this.Position.Y + "\n";
+			text = text + this.size.X + "\n";
+			text = text + this.size.Y + "\n";
 			return text;
 		}
 	}

@@ -561,8 +561,7 @@ namespace Restibo.Common
         public bool checkVictory()
         {
             // Victory needs all seven keys.
-            bool ret = (KeysAcquired[0] && KeysAcquired[1] && KeysAcquired[2] && KeysAcquired[3] && KeysAcquired[4] && KeysAcquired[5] && KeysAcquired[6]);
-            return ret;
+            return KeysAcquired[0] && KeysAcquired[1] && KeysAcquired[2] && KeysAcquired[3] && KeysAcquired[4] && KeysAcquired[5] && KeysAcquired[6];
         }
 
         #endregion

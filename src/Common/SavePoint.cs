@@ -94,8 +94,7 @@ namespace Restibo.Common
 			get
 			{
 				// Pixel size of the texture for this save point's size.
-				Vector2 result = new Vector2((float)SavePoint.saveTextures[this.size - 1].Width, (float)SavePoint.saveTextures[this.size - 1].Height);
-				return result;
+				return new Vector2(SavePoint.saveTextures[this.size - 1].Width, SavePoint.saveTextures[this.size - 1].Height);
 			}
 		}
 
@@ -112,7 +111,7 @@ namespace Restibo.Common
 			Box2DX.Collision.PolygonDef polygonDef = new Box2DX.Collision.PolygonDef();
 			// The texture pixels are divided by 100, not 50: SetAsBox takes half-extents, so the
 			// sensor matches the texture at 50 pixels per unit.
-			polygonDef.SetAsBox((float)SavePoint.saveTextures[size - 1].Width / 100f, (float)SavePoint.saveTextures[size - 1].Height / 100f);
+			polygonDef.SetAsBox(SavePoint.saveTextures[size - 1].Width / 100f, SavePoint.saveTextures[size - 1].Height / 100f);
 			polygonDef.Density = 0f;
 			polygonDef.Friction = 0f;
 			polygonDef.Restitution = 0f;
@@ -250,10 +249,9 @@ namespace Restibo.Common
 		/// </summary>
 		private void LoadRectanles(GraphicsDevice graphics)
 		{
-			int num = this.Size;
-			if (num <= 3)
+			if (this.size <= 3)
 			{
-				switch (num)
+				switch (this.size)
 				{
 				case 1:
 					this.sourceRect[0] = new Rectangle(14, 3, 46, 46);
@@ -275,10 +273,10 @@ namespace Restibo.Common
 					break;
 				}
 			}
-			else if (num <= 5)
+			else if (this.size <= 5)
 			{
 				// Reached only for size 5 here.
-				if (num != 4)
+				if (this.size != 4)
 				{
 					this.sourceRect[0] = new Rectangle(19, 104, 76, 76);
 					this.fillTextures[0] = DrawingHelper.CreateCircleTexture(graphics, 39, Color.White);
@@ -303,11 +301,11 @@ namespace Restibo.Common
 					this.fillTextures[3] = DrawingHelper.CreateCircleTexture(graphics, 10, Color.White);
 				}
 			}
-			else if (num != 6)
+			else if (this.size != 6)
 			{
 				// A size above 7 falls through with nothing set, and saveTextures lookups would
 				// fail for it anyway.
-				if (num == 7)
+				if (this.size == 7)
 				{
 					this.sourceRect[0] = new Rectangle(22, 214, 110, 110);
 					this.fillTextures[0] = DrawingHelper.CreateCircleTexture(graphics, 55, Color.White);
@@ -355,7 +353,7 @@ namespace Restibo.Common
 			}
 			// Positions are scaled by 50 to pixels, and reach is the larger texture side, roughly
 			// twice the half-extent.
-			if (Vector2.Distance(player.Position * 50f, this.Position * 50f) < (float)Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
+			if (Vector2.Distance(player.Position * 50f, this.Position * 50f) < Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
 			{
 				if (this.Bubbles < this.Size * 10)
 				{
@@ -443,17 +441,17 @@ namespace Restibo.Common
 					// add. Only the bottom fraction of the circle is cut and shifted down so it
 					// fills upward. A ring below its range gets a negative fraction and height, so
 					// nothing is drawn for it.
-					spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)previewBubbles - (float)i * 10f) / 10f)))), new Color(Color.Black, 150), 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+					spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * 50f + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f))), new Color(Color.Black, 150), 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 				}
 				int filledBubbles = this.Bubbles;
 				if (this.Bubbles - i * 10 >= 10)
 				{
 					filledBubbles = (i + 1) * 10;
 				}
-				spriteBatch.Draw(this.fillTextures[i], new Vector2((float)(this.fillTextures[i].Width / 2), (float)(this.fillTextures[i].Height / 2)) + this.Position * 50f + new Vector2((float)this.sourceRect[i].X, (float)this.sourceRect[i].Y + (float)this.fillTextures[i].Height - (float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)), new Rectangle?(new Rectangle(0, this.fillTextures[i].Height - (int)((float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)), this.fillTextures[i].Width, (int)((float)this.fillTextures[i].Height * (((float)filledBubbles - (float)i * 10f) / 10f)))), Color.White, 0f, new Vector2((float)(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2)), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+				spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * 50f + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f))), Color.White, 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 			}
 			// The frame is drawn over the fills so its outline hides the circle edges.
-			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.saveTextures[this.Size - 1].Width / 2), (float)(SavePoint.saveTextures[this.Size - 1].Height / 2)), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * 50f, null, Color.White, 0f, new Vector2(SavePoint.saveTextures[this.Size - 1].Width / 2, SavePoint.saveTextures[this.Size - 1].Height / 2), 1f, SpriteEffects.None, 0f);
 			if (this.Active)
 			{
 				if (this.Powers == null || this.Powers[0] == null)
@@ -465,7 +463,7 @@ namespace Restibo.Common
 			{
 				// The origin sits at the centre of the round end, so rotation turns the pointer
 				// about its tip circle.
-				Vector2 origin = new Vector2((float)(SavePoint.pointer.Width / 2), (float)(SavePoint.pointer.Height - SavePoint.pointer.Width + SavePoint.pointer.Width / 2));
+				Vector2 origin = new Vector2(SavePoint.pointer.Width / 2, SavePoint.pointer.Height - SavePoint.pointer.Width + SavePoint.pointer.Width / 2);
 				// Only the first size slots are shown. A size-1 point shows only the nearest key,
 				// and power-ups need size 4 or more.
 				for (int j = 0; j < this.size; j++)
@@ -475,44 +473,44 @@ namespace Restibo.Common
 						Vector2 offset = this.Powers[j].Position - this.Position;
 						// The level wraps horizontally. The pointer takes the shorter way round
 						// when the direct gap exceeds half the width.
-						if (Math.Abs(offset.X) > (float)this.game.Width / 2f)
+						if (Math.Abs(offset.X) > this.game.Width / 2f)
 						{
 							if (this.Powers[j].Position.X < this.Position.X)
 							{
-								offset.X += (float)this.game.Width;
+								offset.X += this.game.Width;
 							}
 							else
 							{
-								offset.X -= (float)this.game.Width;
+								offset.X -= this.game.Width;
 							}
 						}
 						offset.Normalize();
 						// The pointer sits one texture width, in units, from the centre.
-						offset *= (float)SavePoint.saveTextures[this.Size - 1].Width / 50f;
-						float rotation = (float)Math.Atan2((double)offset.Y, (double)offset.X);
+						offset *= SavePoint.saveTextures[this.Size - 1].Width / 50f;
+						float rotation = (float)Math.Atan2(offset.Y, offset.X);
 						// Plus a quarter turn because the pointer art points up while Atan2
 						// measures from +X.
 						spriteBatch.Draw(SavePoint.pCircle, (this.Position + offset) * 50f, null, new Color(Color.Black, 192), rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
 						if (this.Powers[j] is Feather)
 						{
-							spriteBatch.Draw(SavePoint.feather, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.feather.Width / 2), (float)(SavePoint.feather.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.feather, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.feather.Width / 2, SavePoint.feather.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spike)
 						{
-							spriteBatch.Draw(SavePoint.spike, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spike.Width / 2), (float)(SavePoint.spike.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spike, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.spike.Width / 2, SavePoint.spike.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spring)
 						{
-							spriteBatch.Draw(SavePoint.spring, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.spring.Width / 2), (float)(SavePoint.spring.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spring, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.spring.Width / 2, SavePoint.spring.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is ClawP)
 						{
-							spriteBatch.Draw(SavePoint.claw, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.claw.Width / 2), (float)(SavePoint.claw.Height / 2)), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.claw, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.claw.Width / 2, SavePoint.claw.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Key)
 						{
 							// Number is used directly as the index, so it must be 0 to 6.
-							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2((float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2), (float)(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2)), 0.3f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2, SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2), 0.3f, SpriteEffects.None, 0f);
 						}
 						spriteBatch.Draw(SavePoint.pointer, (this.Position + offset) * 50f, null, Color.White, rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
 					}
@@ -526,20 +524,8 @@ namespace Restibo.Common
 		public override string WriteData()
 		{
 			string text = "<SavePoint>\n";
-			string text2 = text;
-			text = string.Concat(new object[]
-			{
-				text2,
-				this.Position.X,
-				"\n"
-			});
-			string text3 = text;
-			text = string.Concat(new object[]
-			{
-				text3,
-				this.Position.Y,
-				"\n"
-			});
+			text = text + this.Position.X + "\n";
+			text = text + this.Position.Y + "\n";
 			text = text + this.Size + "\n";
 			return text;
 		}
