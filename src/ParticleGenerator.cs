@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Box2DX.Dynamics;
+using Restibo.ScreenSystem;
 namespace Restibo
 {
     /// <summary>
@@ -199,7 +200,7 @@ namespace Restibo
                 if (p.life > 0)
                 {
                     spriteBatch.Draw(p.texture,
-                        p.pos * 50,
+                        p.pos * GameScreen.SCALE,
                         null,
                         new Color(p.color, (byte)p.alpha),
                         p.rotation,
@@ -216,7 +217,7 @@ namespace Restibo
             foreach (Particle p in AdditiveParticles)
             {
                 if (p.life > 0)
-                    spriteBatch.Draw(p.texture, p.pos * 50, null, new Color(p.color, (byte)p.alpha), p.rotation, p.origin, p.scale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(p.texture, p.pos * GameScreen.SCALE, null, new Color(p.color, (byte)p.alpha), p.rotation, p.origin, p.scale, SpriteEffects.None, 0);
             }
             spriteBatch.End();
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(camera.X, camera.Y, 0));

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Box2DX.Dynamics;
 using Box2DX.Collision;
 using Restibo.DrawingSystem;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -18,7 +19,7 @@ namespace Restibo.Common
         int balltimer = 0;
         
         public BallSource(World world, float radius, GraphicsDevice graphicsDevice) 
-            : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * 50f), 1, Color.Firebrick, Color.Firebrick), 0, 0, 0)
+            : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * GameScreen.SCALE), 1, Color.Firebrick, Color.Firebrick), 0, 0, 0)
         {
             // Half the texture width in pixels, converted back at 50 pixels per unit.
             this.radius = texture.Width / 100f;

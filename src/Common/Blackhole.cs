@@ -11,6 +11,7 @@ using Restibo.DrawingSystem;
 using Box2DX.Collision;
 using Box2DX.Dynamics;
 using Box2DX.Common;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -63,7 +64,7 @@ namespace Restibo.Common
         }
 
         public Blackhole(World world, float radius, GraphicsDevice graphicsDevice, int ballsNeeded, PowerUp reward)
-            : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * 50), 1, Color.Black, Color.Black), 0, 0, 0)
+            : base(world, DrawingHelper.CreateCircleTexture(graphicsDevice, (int)(radius * GameScreen.SCALE), 1, Color.Black, Color.Black), 0, 0, 0)
         {
             // Texture width is radius * 50 pixels, so dividing by 100 gives half the world radius,
             // e.g. radius 2 gives 100 px and 1.0.
@@ -114,7 +115,7 @@ namespace Restibo.Common
             // Alpha falls with each ball: with 4 needed and 1 in, alpha is 255 * 3 / 4 = 191;
             // ballsNeeded of zero divides by zero.
             if (!complete)
-                spriteBatch.Draw(BHTexture, Position * 50, null,
+                spriteBatch.Draw(BHTexture, MPos, null,
                     new Color(Color.White,
                             (byte)(255 * (float)(ballsNeeded - ballcounter) / (float)ballsNeeded)),
                             0.0f, new Vector2(BHTexture.Width, BHTexture.Height) / 2, 1.0f, SpriteEffects.None, 0);

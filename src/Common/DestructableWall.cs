@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Restibo.DrawingSystem;
 using Box2DX.Dynamics;
 using Box2DX.Collision;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -61,7 +62,7 @@ namespace Restibo.Common
             origin = new Vector2(wallTexture.Width, wallTexture.Height) / 2f;
             // Physics units are drawn at 50 pixels each, so a position of (2, 3) lands at pixel
             // (100, 150).
-            pos = 50f * this.Position;
+            pos = MPos;
             Color tempcolor = Color.White;
             if (destroyed && !fade)
             {
@@ -75,7 +76,7 @@ namespace Restibo.Common
             }
             // The texture is 256 pixels square, so a wall 2 units wide scales by 2 * 50 / 256 and
             // draws 100 pixels wide.
-            spriteBatch.Draw(wallTexture, pos, null, tempcolor, Angle, origin, new Vector2(size.X * 50/256, size.Y * 50/256), SpriteEffects.None, .05f);
+            spriteBatch.Draw(wallTexture, pos, null, tempcolor, Angle, origin, new Vector2(size.X * GameScreen.SCALE/256, size.Y * GameScreen.SCALE/256), SpriteEffects.None, .05f);
             // Inner panel at 40/256 is 80% of the outer one, leaving a border. Its grey is 255 *
             // (11 - threshold) / 11: 0 is white, 11 is black, 5 gives 139. It fades with the frame.
             spriteBatch.Draw(wallTexture, pos, null, new Color((byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f), (byte)(255f * (11f - threshold) / 11f), tempcolor.A), Angle, origin, new Vector2(size.X * 40 / 256, size.Y * 40 / 256), SpriteEffects.None, .05f);

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Box2DX.Collision;
 using Box2DX.Dynamics;
 using Restibo.DrawingSystem;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -65,7 +66,7 @@ namespace Restibo.Common
         public override void Draw(SpriteBatch spriteBatch)
         {
             // A faint outline marks where the wall returns to.
-            spriteBatch.Draw(sourceTexture, MPos, null, new Color(Color.White, 40), 0, new Vector2(sourceTexture.Width, sourceTexture.Height) / 2f, new Vector2(size.X * 50 / 256, size.Y * 50 / 256), SpriteEffects.None, 0);
+            spriteBatch.Draw(sourceTexture, MPos, null, new Color(Color.White, 40), 0, new Vector2(sourceTexture.Width, sourceTexture.Height) / 2f, new Vector2(size.X * GameScreen.SCALE / 256, size.Y * GameScreen.SCALE / 256), SpriteEffects.None, 0);
             // A broken wall fades out in its own Draw.
             wall.Draw(spriteBatch);
         }

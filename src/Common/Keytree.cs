@@ -120,7 +120,7 @@ namespace Restibo.Common
             Vector2 origin = new Vector2(treeTexture.Width, treeTexture.Height) / 2;
             // Scale is size * 50 / 256; a width of 5.12 gives 1.0 and 2.56 gives 0.5. Layer depth
             // is 0.02.
-            spriteBatch.Draw(treeTexture, MPos, null, Color.White, Angle, origin, new Vector2(size.X * 50 / 256, size.Y * 50f / 256), SpriteEffects.None, 20f / 1000f);
+            spriteBatch.Draw(treeTexture, MPos, null, Color.White, Angle, origin, new Vector2(size.X * GameScreen.SCALE / 256, size.Y * GameScreen.SCALE / 256), SpriteEffects.None, 20f / 1000f);
 
             // The bound is the player's array; KeyTexture and keylocation hold seven entries, so a
             // longer array indexes past them.
@@ -128,7 +128,7 @@ namespace Restibo.Common
             {
                 if (player.KeysAcquired[i])
                 {
-                    spriteBatch.Draw(KeyTexture[i], MPos+keylocation[i], null, Color.White, Angle, origin, new Vector2(size.X * 50 / 256, size.Y * 50f / 256), SpriteEffects.None, 20f / 1000f);
+                    spriteBatch.Draw(KeyTexture[i], MPos+keylocation[i], null, Color.White, Angle, origin, new Vector2(size.X * GameScreen.SCALE / 256, size.Y * GameScreen.SCALE / 256), SpriteEffects.None, 20f / 1000f);
                 }
             }
         }

@@ -3,6 +3,7 @@ using Box2DX.Dynamics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Restibo.DrawingSystem;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -48,7 +49,7 @@ namespace Restibo.Common
 		{
 			Vector2 origin = new Vector2(Mountain.mountainTexture.Width, Mountain.mountainTexture.Height) / 2f;
 			// The 256-pixel texture is scaled to the size in units times 50 pixels per unit.
-			spriteBatch.Draw(Mountain.mountainTexture, 50f * this.Position, null, Color.White, this.Angle, origin, new Vector2(this.size.X * 50f / 256f, this.size.Y * 50f / 256f), SpriteEffects.None, 0.02f);
+			spriteBatch.Draw(Mountain.mountainTexture, this.MPos, null, Color.White, this.Angle, origin, new Vector2(this.size.X * GameScreen.SCALE / 256f, this.size.Y * GameScreen.SCALE / 256f), SpriteEffects.None, 0.02f);
 		}
 
 		/// <summary>

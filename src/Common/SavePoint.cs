@@ -353,7 +353,7 @@ namespace Restibo.Common
 			}
 			// Positions are scaled by 50 to pixels, and reach is the larger texture side, roughly
 			// twice the half-extent.
-			if (Vector2.Distance(player.Position * 50f, this.Position * 50f) < Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
+			if (Vector2.Distance(player.Position * GameScreen.SCALE, this.Position * GameScreen.SCALE) < Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
 			{
 				if (this.Bubbles < this.Size * 10)
 				{
@@ -441,17 +441,17 @@ namespace Restibo.Common
 					// add. Only the bottom fraction of the circle is cut and shifted down so it
 					// fills upward. A ring below its range gets a negative fraction and height, so
 					// nothing is drawn for it.
-					spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * 50f + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f))), new Color(Color.Black, 150), 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+					spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * GameScreen.SCALE + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f))), new Color(Color.Black, 150), 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 				}
 				int filledBubbles = this.Bubbles;
 				if (this.Bubbles - i * 10 >= 10)
 				{
 					filledBubbles = (i + 1) * 10;
 				}
-				spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * 50f + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f))), Color.White, 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+				spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * GameScreen.SCALE + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f))), Color.White, 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 			}
 			// The frame is drawn over the fills so its outline hides the circle edges.
-			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * 50f, null, Color.White, 0f, new Vector2(SavePoint.saveTextures[this.Size - 1].Width / 2, SavePoint.saveTextures[this.Size - 1].Height / 2), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.saveTextures[this.Size - 1].Width / 2, SavePoint.saveTextures[this.Size - 1].Height / 2), 1f, SpriteEffects.None, 0f);
 			if (this.Active)
 			{
 				if (this.Powers == null || this.Powers[0] == null)
@@ -486,33 +486,33 @@ namespace Restibo.Common
 						}
 						offset.Normalize();
 						// The pointer sits one texture width, in units, from the centre.
-						offset *= SavePoint.saveTextures[this.Size - 1].Width / 50f;
+						offset *= SavePoint.saveTextures[this.Size - 1].Width / GameScreen.SCALE;
 						float rotation = (float)Math.Atan2(offset.Y, offset.X);
 						// Plus a quarter turn because the pointer art points up while Atan2
 						// measures from +X.
-						spriteBatch.Draw(SavePoint.pCircle, (this.Position + offset) * 50f, null, new Color(Color.Black, 192), rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
+						spriteBatch.Draw(SavePoint.pCircle, (this.Position + offset) * GameScreen.SCALE, null, new Color(Color.Black, 192), rotation + MathHelper.PiOver2, origin, 0.5f, SpriteEffects.None, 0f);
 						if (this.Powers[j] is Feather)
 						{
-							spriteBatch.Draw(SavePoint.feather, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.feather.Width / 2, SavePoint.feather.Height / 2), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.feather, (this.Position + offset) * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.feather.Width / 2, SavePoint.feather.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spike)
 						{
-							spriteBatch.Draw(SavePoint.spike, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.spike.Width / 2, SavePoint.spike.Height / 2), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spike, (this.Position + offset) * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.spike.Width / 2, SavePoint.spike.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Spring)
 						{
-							spriteBatch.Draw(SavePoint.spring, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.spring.Width / 2, SavePoint.spring.Height / 2), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.spring, (this.Position + offset) * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.spring.Width / 2, SavePoint.spring.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is ClawP)
 						{
-							spriteBatch.Draw(SavePoint.claw, (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.claw.Width / 2, SavePoint.claw.Height / 2), 0.5f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.claw, (this.Position + offset) * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.claw.Width / 2, SavePoint.claw.Height / 2), 0.5f, SpriteEffects.None, 0f);
 						}
 						if (this.Powers[j] is Key)
 						{
 							// Number is used directly as the index, so it must be 0 to 6.
-							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + offset) * 50f, null, Color.White, 0f, new Vector2(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2, SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2), 0.3f, SpriteEffects.None, 0f);
+							spriteBatch.Draw(SavePoint.keyTextures[((Key)this.Powers[j]).Number], (this.Position + offset) * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.keyTextures[((Key)this.Powers[j]).Number].Width / 2, SavePoint.keyTextures[((Key)this.Powers[j]).Number].Height / 2), 0.3f, SpriteEffects.None, 0f);
 						}
-						spriteBatch.Draw(SavePoint.pointer, (this.Position + offset) * 50f, null, Color.White, rotation + 1.57079637f, origin, 0.5f, SpriteEffects.None, 0f);
+						spriteBatch.Draw(SavePoint.pointer, (this.Position + offset) * GameScreen.SCALE, null, Color.White, rotation + MathHelper.PiOver2, origin, 0.5f, SpriteEffects.None, 0f);
 					}
 				}
 			}

@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Box2DX.Collision;
 using Box2DX.Dynamics;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -45,7 +46,7 @@ namespace Restibo.Common
         {
             Vector2[] pixels = new Vector2[vertices.Length];
             for (int i = 0; i < vertices.Length; i++)
-                pixels[i] = vertices[i] * 50f;
+                pixels[i] = vertices[i] * GameScreen.SCALE;
             Drawer.Draw(spriteBatch, pixels, Camera, terrainTexture);
         }
 

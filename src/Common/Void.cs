@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Box2DX.Dynamics;
 using Box2DX.Collision;
 using Restibo.DrawingSystem;
+using Restibo.ScreenSystem;
 
 namespace Restibo.Common
 {
@@ -22,7 +23,7 @@ namespace Restibo.Common
             this.radius = radius;
             // voidTexture must be loaded before any Void is built. A radius of 2 is 100 pixels;
             // over half the 512-pixel texture that is a scale of about 0.39.
-            this.Scale = (radius * 50f) / (0.5f * voidTexture.Width);
+            this.Scale = (radius * GameScreen.SCALE) / (0.5f * voidTexture.Width);
             CircleDef circ = new CircleDef();
             // The circle is the only shape this body gets.
             shapes.Clear();
@@ -54,7 +55,7 @@ namespace Restibo.Common
         public override void Draw(SpriteBatch spriteBatch)
         {
             // Drawn half transparent, centred on the texture.
-            spriteBatch.Draw(voidTexture, 50f*this.Position, null, new Color(Color.White, (byte)128), 0, new Vector2(voidTexture.Width, voidTexture.Height) / 2f, Scale, SpriteEffects.None, 0);
+            spriteBatch.Draw(voidTexture, MPos, null, new Color(Color.White, (byte)128), 0, new Vector2(voidTexture.Width, voidTexture.Height) / 2f, Scale, SpriteEffects.None, 0);
         }
 
         public override string WriteData()

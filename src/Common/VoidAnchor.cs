@@ -112,7 +112,7 @@ namespace Restibo.Common
             // drawn before the base so the anchor sits on top.
             if (rotationalJoint != null || outerIntersect)
             {
-                spriteBatch.Draw(anchorRing, 50.0f* this.Position, null, Color.White, Angle, anchorOrigin, 1.0f, SpriteEffects.None, 0.0f);
+                spriteBatch.Draw(anchorRing, MPos, null, Color.White, Angle, anchorOrigin, 1.0f, SpriteEffects.None, 0.0f);
             }
 
             base.Draw(spriteBatch);

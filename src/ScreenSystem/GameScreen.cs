@@ -945,15 +945,15 @@ namespace Restibo.ScreenSystem
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation(Camera.X, Camera.Y, 0));
 
             //hardcode text in for now
-            ScreenManager.SpriteBatch.Draw(thoughts[0], new Vector2((X2 - 12)*50f - 400, 1500 - thoughts[0].Height - 2-2), null, new Color(Color.White,200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[1], new Vector2(-15+(X1 + 1)*50f, 1050), null, new Color(Color.White, 200),0,Vector2.Zero,.65f,SpriteEffects.None,0);
-            ScreenManager.SpriteBatch.Draw(thoughts[2], new Vector2((X1 + 6)*50f, -100), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[3], new Vector2((X2 + 4)*50f, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .5f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[4], new Vector2((X2)*50f, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .5f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[7], new Vector2((X2)*50f - thoughts[7].Width - 10, 1500 - thoughts[7].Height - 2-3), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[8], new Vector2((X2 - 13)*50f, 800), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[9], new Vector2((X1 + 15)*50f, 250), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
-            ScreenManager.SpriteBatch.Draw(thoughts[13], new Vector2((X1 + 15)*50f, -100), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[0], new Vector2((X2 - 12)*SCALE - 400, 1500 - thoughts[0].Height - 2-2), null, new Color(Color.White,200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[1], new Vector2(-15+(X1 + 1)*SCALE, 1050), null, new Color(Color.White, 200),0,Vector2.Zero,.65f,SpriteEffects.None,0);
+            ScreenManager.SpriteBatch.Draw(thoughts[2], new Vector2((X1 + 6)*SCALE, -100), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[3], new Vector2((X2 + 4)*SCALE, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .5f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[4], new Vector2((X2)*SCALE, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .5f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[7], new Vector2((X2)*SCALE - thoughts[7].Width - 10, 1500 - thoughts[7].Height - 2-3), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[8], new Vector2((X2 - 13)*SCALE, 800), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[9], new Vector2((X1 + 15)*SCALE, 250), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
+            ScreenManager.SpriteBatch.Draw(thoughts[13], new Vector2((X1 + 15)*SCALE, -100), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
             ScreenManager.SpriteBatch.Draw(tree_thoughts[0], new Vector2(3850f, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
             ScreenManager.SpriteBatch.Draw(tree_thoughts[1], new Vector2(4850f, -200), null, new Color(Color.White, 200), 0, Vector2.Zero, .65f, SpriteEffects.None, 0);
 
