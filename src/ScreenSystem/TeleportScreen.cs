@@ -34,7 +34,7 @@ namespace Restibo.ScreenSystem
         /// </summary>
         private byte TRANSITION_ALPHA;
 
-        private SavePoint teleportIndex;
+        private SavePoint teleportTarget;
 
         public TeleportScreen(GameScreen game)
         {
@@ -71,7 +71,7 @@ namespace Restibo.ScreenSystem
             {
                 // Cleared on every call so the highlight shows only while the cursor is over an
                 // active point.
-                teleportIndex = null;
+                teleportTarget = null;
                 foreach (SavePoint p in game.SavePoints)
                 {
                     // A 16x16 pixel hit box built from the same offsets Draw uses for the rings,
@@ -83,15 +83,15 @@ namespace Restibo.ScreenSystem
                         input.MouseState.Y >= p.Position.Y + (44.0f + teleportMap.Height) &&
                         input.MouseState.Y <= p.Position.Y + (44.0f + teleportMap.Height) + 16.0f)
                     {
-                        teleportIndex = p;
+                        teleportTarget = p;
                     }
                 }
                 // Clicks are read once, after the loop has found the point under the cursor.
                 if (input.MouseState.LeftButton == ButtonState.Pressed && input.LastMouseState.LeftButton == ButtonState.Released)
                 {
-                    if (teleportIndex != null)
+                    if (teleportTarget != null)
                     {
-                        game.Player.Position = teleportIndex.Position;
+                        game.Player.Position = teleportTarget.Position;
                         // The fade starts near the 200 dimming layer, so the step into black
                         // is small.
                         TRANSITION_ALPHA = 198;
@@ -153,8 +153,8 @@ namespace Restibo.ScreenSystem
             }
 
             // Drawn after the rings so the highlight sits on top of its ring.
-            if (teleportIndex != null)
-                ScreenManager.SpriteBatch.Draw(highlightCircle, new Vector2(1024 / 2 - teleportMap.Width / 2, 44 + teleportMap.Height) + teleportIndex.Position, Color.White);
+            if (teleportTarget != null)
+                ScreenManager.SpriteBatch.Draw(highlightCircle, new Vector2(1024 / 2 - teleportMap.Width / 2, 44 + teleportMap.Height) + teleportTarget.Position, Color.White);
             // Transition black screen.
             ScreenManager.SpriteBatch.Draw(ScreenManager.Pixel, Vector2.Zero, null, new Color(Color.Black, TRANSITION_ALPHA), 0.0f, Vector2.Zero, new Vector2(1024, 768), SpriteEffects.None, 0.0f);
 
