@@ -353,7 +353,7 @@ namespace Restibo.Common
 			}
 			// Positions are scaled by 50 to pixels, and reach is the larger texture side, roughly
 			// twice the half-extent.
-			if (Vector2.Distance(player.Position * GameScreen.SCALE, this.Position * GameScreen.SCALE) < Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
+			if (Vector2.Distance(player.MPos, this.MPos) < Math.Max(SavePoint.saveTextures[this.Size - 1].Width, SavePoint.saveTextures[this.Size - 1].Height))
 			{
 				if (this.Bubbles < this.Size * 10)
 				{
@@ -441,17 +441,17 @@ namespace Restibo.Common
 					// add. Only the bottom fraction of the circle is cut and shifted down so it
 					// fills upward. A ring below its range gets a negative fraction and height, so
 					// nothing is drawn for it.
-					spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * GameScreen.SCALE + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f))), new Color(Color.Black, 150), 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+					spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.MPos + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((previewBubbles - i * 10f) / 10f))), new Color(Color.Black, 150), 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 				}
 				int filledBubbles = this.Bubbles;
 				if (this.Bubbles - i * 10 >= 10)
 				{
 					filledBubbles = (i + 1) * 10;
 				}
-				spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.Position * GameScreen.SCALE + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f))), Color.White, 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
+				spriteBatch.Draw(this.fillTextures[i], new Vector2(this.fillTextures[i].Width / 2, this.fillTextures[i].Height / 2) + this.MPos + new Vector2(this.sourceRect[i].X, this.sourceRect[i].Y + this.fillTextures[i].Height - this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), new Rectangle(0, this.fillTextures[i].Height - (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f)), this.fillTextures[i].Width, (int)(this.fillTextures[i].Height * ((filledBubbles - i * 10f) / 10f))), Color.White, 0f, new Vector2(this.fillTextures[i].Width / 2 + SavePoint.saveTextures[this.Size - 1].Width / 2, this.fillTextures[i].Height / 2 + SavePoint.saveTextures[this.Size - 1].Height / 2), new Vector2(1f, 1f), SpriteEffects.None, 0f);
 			}
 			// The frame is drawn over the fills so its outline hides the circle edges.
-			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.Position * GameScreen.SCALE, null, Color.White, 0f, new Vector2(SavePoint.saveTextures[this.Size - 1].Width / 2, SavePoint.saveTextures[this.Size - 1].Height / 2), 1f, SpriteEffects.None, 0f);
+			spriteBatch.Draw(SavePoint.saveTextures[this.Size - 1], this.MPos, null, Color.White, 0f, new Vector2(SavePoint.saveTextures[this.Size - 1].Width / 2, SavePoint.saveTextures[this.Size - 1].Height / 2), 1f, SpriteEffects.None, 0f);
 			if (this.Active)
 			{
 				if (this.Powers == null || this.Powers[0] == null)
